@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class AIMaker : MonoBehaviour
+{
+    #region SERIALIZED FIELDS
+
+    public int Level = 0;
+
+    public ColorEnum GenColor;
+
+    public SizeEnum GenSize;
+
+    #endregion SERIALIZED FIELDS
+
+    private void Start()
+    {
+        if (Singleton<GameManager>.GetInstance.NowStageNumber > Singleton<GameManager>.GetInstance.loopEndStage)
+        {
+            Level = Singleton<GameManager>.GetInstance.loopEndStage;
+        }
+
+        UnitInfo newUn =
+            Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[1].DB_DropCardDatas.GetCardByIndexNumber((int)GenColor, (int)GenSize).TargetPoolManager.PopObject();
+        newUn.ActiveObject(transform.position, false, null);
+        newUn.myAIUnit.SetLevel(Level);
+        gameObject.SetActive(false);
+    }
+}

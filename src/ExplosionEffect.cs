@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ExplosionEffect : MonoBehaviour
+{
+    
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,19 @@
+/*
+ * A MonoBehaviour whose Start and Update do nothing.
+ */
+using UnityEngine;
+
+public class NewBehaviourScript : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class UiInformations : MonoBehaviour
+{
+    public RectTransform myTrf;
+    public Image myImage;
+}
