@@ -79,7 +79,7 @@ public class BlueMagicCircle : AIObject
 
     public void StunToDestroyableUnit(DestroyableUnit targetUnit)
     {
-        if (Singleton<GameManager>.GetInstance.gameState == GameState.Playing)
+        if (Singleton<GameManager>.GetInstance.gameState == GameState.Gaming)
         {
             Vector3 hitpos = targetUnit.myTrf.position;
             hitpos.y = 0f;

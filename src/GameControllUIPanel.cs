@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Facebook.Unity;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -4,7 +4,6 @@
  * and returns it through PushObject. Passing tmpBool as false turns off that automatic return, and
  * the object then stays active until DisableObject is called directly.
  */
-using Excepts;
 using UnityEngine;
 
 public class ParticleObject : MonoBehaviour

@@ -3,7 +3,6 @@
  * or creates a copy of poolObject under this transform when the list is empty. Each ParticleObject
  * returns itself through PushObject.
  */
-using Excepts;
 using System.Collections.Generic;
 using UnityEngine;
 

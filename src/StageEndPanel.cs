@@ -523,7 +523,7 @@ public class StageEndPanel : MonoBehaviour
         int ReportScore = 0;
         for (int i = 0; i < Singleton<ValueManager>.GetInstance.lastClearStageNumberSaver.GetValue(); i++)
         {
-            ReportScore += Singleton<ValueManager>.GetInstance.RateStarLoad(i);
+            ReportScore += Singleton<ValueManager>.GetInstance.RateStarLoad(i + 1);
         }
 
         SocialPlatformManager.Instance.ReportLeaderBoardScore("TotalStar", ReportScore);

@@ -37,7 +37,7 @@ public class UnitCardSlot : MonoBehaviour
 
     private void Update()
     {
-        if (GameManager.GetInstance.gameState.Equals(GameState.Play))
+        if (GameManager.GetInstance.gameState.Equals(GameState.Gaming))
         {
             if (isGenUnlock)
             {

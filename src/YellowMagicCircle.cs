@@ -5,86 +5,76 @@ using UnityEngine;
 public class YellowMagicCircle : AIObject
 {
     public int sizeLevel;
-
+    public Transform myTrf;
     public UnitInfo myUnitInfo;
 
-    public GameObject myCircleParticle;
+    public GameObject myParticle;
 
-    public bool RedOn = false;
-
-    public bool GreenOn = false;
-
-    public bool BlueOn = false;
-
-    public bool isPlayers;
-
-    public float BuffTime = 7f;
-
-    public float FullTime = 0.5f;
-
-    public float DelayTime = 1f;
-
-    public float AttackGap = 0.05f;
-
+    bool isPlayerUnit;
+    public float BuffTime = 5;
+    public SplashAttackInfo myBuffInfo;
+    public float powerGrowthRate = 0.2f;
     public override void DoGen(bool isPlayers)
     {
-        GameObject tmp = myCircleParticle;
-        myCircleParticle = myUnitInfo.myPoolManager.GhostObject;
-        myCircleParticle.transform.parent = transform;
+        GameObject tmp = myParticle;
+        myParticle = myUnitInfo.myPoolManager.GhostObject;
+        myParticle.transform.parent = this.transform;
+
         tmp.transform.parent = myUnitInfo.myPoolManager.transform;
         myUnitInfo.myPoolManager.GhostObject = tmp;
         myUnitInfo.myPoolManager.GhostObject.SetActive(false);
-        this.isPlayers = isPlayers;
-        StartCoroutine(AttackStart());
-    }
 
-    IEnumerator AttackStart()
-    {
-        yield return new WaitForSeconds(DelayTime);
-        List<DestroyableUnit> getBuildUnits;
-        getBuildUnits = Singleton<AIUnitInCircleManager>.GetInstance.GetAIUnitInArea(transform.position, 2.5f);
+        this.isPlayerUnit = isPlayers;
+        StartCoroutine(CheckNearbyUpdate());
         
-        float tmpTime;
-        if (AttackGap * getBuildUnits.Count > FullTime)
-        {
-            tmpTime = FullTime / getBuildUnits.Count;
-        }
-        else
-        {
-            tmpTime = AttackGap;
-        }
-
-        for (int i = 0; i < getBuildUnits.Count; i++)
-        {
-            if (getBuildUnits[i].HP > 0)
-            {
-                if (Singleton<GameManager>.GetInstance.gameState == GameState.Playing)
-                {
-                    getBuildUnits[i].AddBuff(this, BuffTime);
-                    ParticleObject particleObject = Singleton<CommonParticleManager>.GetInstance.YellowHealPool.PopObject();
-                    particleObject.ActiveObject(getBuildUnits[i].waistTrf.position, getBuildUnits[i].myTrf);
-                }
-            }
-            
-            yield return new WaitForSeconds(tmpTime); 
-        }
-        
-        yield return new WaitForSeconds(DelayTime / 2f);
-        myUnitInfo.DisableObject();
     }
-    
-    public override bool GetIsPalyerUnit()
-    {
-        return isPlayers;
-    }
-
     public override void DoStun(float stunTime)
     {
         
     }
+    public override bool GetIsPalyerUnit()
+    {
+        return this.isPlayerUnit;
+    }
+    public List<DestroyableUnit> tmpDestroyableUnits;
+    IEnumerator CheckNearbyUpdate() {
+
+        tmpDestroyableUnits = null;
+        if (isPlayerUnit)
+        {
+            tmpDestroyableUnits = FiledObjectManager.GetInstance.PlayerDestroyableUnitsInfo.getSplashDamageUnits(this.transform.position, myBuffInfo.Area);
+        }
+        else {
+            tmpDestroyableUnits = FiledObjectManager.GetInstance.EnemyDestroyableUnitsInfo.getSplashDamageUnits(this.transform.position, myBuffInfo.Area);
+        }
+        int tmpCount = tmpDestroyableUnits.Count;
+        for (int i = 0; i < tmpCount; i++)
+        {
+            tmpDestroyableUnits[i].AddBuff(this, BuffTime);
+        }
+        if (tmpCount > 0)
+        {
+            SoundManager.GetInstance.YellowMagicStunSound.Play();
+        }
+        yield return new WaitForSeconds(2);
+        myUnitInfo.DisableObject();
+    }
 
     public override void SetLevel(int targetLevel)
     {
+        MagicStatus myStatus = GameControllUIPanel.GetInstance.GetMagicStatus(ColorEnum.Yellow);
+
+        myBuffInfo.level1Power = myStatus.Level1Power * GameControllUIPanel.GetInstance.myPowerInformations.SizeMultiplePowers[this.sizeLevel].multiplePower;
+
+        this.powerGrowthRate = myStatus.PowerGrowthRate;
+
+        if (GameManager.GetInstance.isTutorialScene)
+        {
+            myBuffInfo.Power = myBuffInfo.level1Power;
+        } else {
+            myBuffInfo.Power = (myBuffInfo.level1Power) * (1 + targetLevel * this.powerGrowthRate);
+
+        }
     }
 
     public override void SetUnitStateIdle()
@@ -94,9 +84,12 @@ public class YellowMagicCircle : AIObject
 
     public override void StopOn()
     {
+        
     }
 
     public override void StopOff()
     {
+        
     }
+
 }

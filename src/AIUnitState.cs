@@ -1,0 +1,7 @@
+public enum AIUnitState
+{
+    Idle,
+    Move,
+    Attack,
+    Death,
+}

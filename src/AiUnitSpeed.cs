@@ -1,0 +1,6 @@
+[System.Serializable]
+public class AiUnitSpeed
+{
+    public float WalkSpeed;
+    public float attackWaitGap;
+}

@@ -1,0 +1,6 @@
+public enum CardCategory
+{
+    Unit,
+    Build,
+    Skill,
+}

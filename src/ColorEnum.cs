@@ -1,0 +1,7 @@
+public enum ColorEnum
+{
+    Red,
+    Green,
+    Blue,
+    Yellow,
+}

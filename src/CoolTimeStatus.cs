@@ -1,0 +1,7 @@
+[System.Serializable]
+public class CoolTimeStatus
+{
+    public int MaxLevel;
+    public float Level1CoolTime;
+    public float ReduceTime;
+}

@@ -1,0 +1,6 @@
+public enum SizeEnum
+{
+    small,
+    medium,
+    large,
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class SizePower
+{
+    public float multiplePower;
+}

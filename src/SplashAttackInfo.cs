@@ -1,0 +1,8 @@
+[System.Serializable]
+public class SplashAttackInfo
+{
+    public float Area;
+    public float Power;
+    public float level1Power;
+    public ParticlePoolManager myParticlePool;
+}

@@ -1,0 +1,5 @@
+public enum UpgradePanelState
+{
+    Idle,
+    Changing,
+}
