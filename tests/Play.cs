@@ -1,0 +1,41 @@
+// Runs the game in-process through the host's builders and commands, each test with its own
+// saved progress (GAME_PREFS) and a fresh engine.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    /// <summary>Starts the game with empty progress (or the given prefs file) and runs it to the title.</summary>
+    public static GameHost Start(string scene = null, string prefs = null)
+    {
+        Environment.SetEnvironmentVariable("GAME_PREFS", prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
+        Debug.Output = _ => { };
+        return GameHost.Start(scene);
+    }
+
+    public static GameHost Title(string prefs = null)
+    {
+        var host = Start(null, prefs);
+        Engine.Run(8);
+        return host;
+    }
+
+    /// <summary>From the title, selects and starts a stage button (e.g. "Stage1", "Tutorial2").</summary>
+    public static GameHost Stage(string button, string prefs = null)
+    {
+        var host = Title(prefs);
+        host.Tap(button);
+        host.Tap(button);
+        Engine.Run(2);
+        return host;
+    }
+
+    public static DestroyableUnitsInfo Player => FiledObjectManager.GetInstance.PlayerDestroyableUnitsInfo;
+    public static DestroyableUnitsInfo Enemy => FiledObjectManager.GetInstance.EnemyDestroyableUnitsInfo;
+    public static UnitCardSlot Slot(CardCategory c) => GameControllUIPanel.GetInstance.unitCardSlots[(int)c];
+}
