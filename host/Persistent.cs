@@ -47,7 +47,6 @@ public static partial class Scenes
         managers.AddComponent<IapManager>();
         var particles = ParticlePools(managers.transform);
 
-        ui.myPowerInformations = Balance.Power();
         values.PriceBalanceValues = Balance.Prices();
         Saver(values);
         values.tutorialStageRateSaverName = "TutorialStageRate";
@@ -55,6 +54,7 @@ public static partial class Scenes
         values.RewardEvent = new UnityEngine.Events.UnityEvent();
 
         TopBar(ui, values, canvas.transform);
+        ui.myPowerInformations = Balance.Power();
         var pools = UnitPools(managers.transform, particles);
         Controller(ui, pools, canvas.transform);
         game.stageEndPanel = EndPanels(ui, canvas.transform);

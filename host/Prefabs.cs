@@ -139,14 +139,23 @@ public static partial class Scenes
         return unit;
     }
 
+    /// <summary>A building's DestroyableUnit starts at its level-1 HP, set in the prefab (its SetLevel keeps HP).</summary>
+    static DestroyableUnit BuildingBody(GameObject prefab, AIObject owner, UnitInfo info, ColorEnum color, int size, UnitPowerInformations power)
+    {
+        var body = Destroyable(prefab, owner, info, 1.5f);
+        body.FullHP = power.BuildPowerBalance[(int)color].Level1Hp * power.SizeMultiplePowers[size].multiplePower;
+        return body;
+    }
+
     static AIObject Building(GameObject prefab, ColorEnum color, int size, RuntimeAnimatorController treeAnimator, Particles particles)
     {
         var info = prefab.GetComponent<UnitInfo>();
+        var power = GameControllUIPanel.GetInstance.myPowerInformations;
         switch (color)
         {
             case ColorEnum.Red:
                 var cannon = prefab.AddComponent<AICannon>();
-                var body = Destroyable(prefab, cannon, info, 1.5f);
+                var body = BuildingBody(prefab, cannon, info, color, size, power);
                 cannon.sizeLevel = size;
                 cannon.myTrf = prefab.transform;
                 cannon.rotateTrf = Child("Head", prefab, Vector3.up * 2).transform;
@@ -170,7 +179,7 @@ public static partial class Scenes
                 return cannon;
             case ColorEnum.Green:
                 var tree = prefab.AddComponent<AIGreenTree>();
-                var treeBody = Destroyable(prefab, tree, info, 1.5f);
+                var treeBody = BuildingBody(prefab, tree, info, color, size, power);
                 var model = Child("Model", prefab, Vector3.zero);
                 var events = Ui.Add<AnimationFunctions>(model, a => { a.attackTargetEvent = new UnityEvent(); a.attackTargetEvent2 = new UnityEvent(); a.afterDestroyEvent = new UnityEvent(); a.AttackWait = new UnityEvent(); });
                 tree.sizeLevel = size;
@@ -201,7 +210,7 @@ public static partial class Scenes
                 return box;
             default:
                 var tower = prefab.AddComponent<AIYellowBox>();
-                var towerBody = Destroyable(prefab, tower, info, 1.5f);
+                var towerBody = BuildingBody(prefab, tower, info, color, size, power);
                 tower.sizeLevel = size;
                 tower.myDestroyableUnit = towerBody;
                 tower.myDeathParticle = particles.boom;
@@ -229,6 +238,9 @@ public static partial class Scenes
                 skill.myParticlePool = particles.hit;
                 return Ui.Add<BlueMagicCircle>(prefab, b => { b.sizeLevel = size; b.myUnitInfo = info; b.myCircleParticle = circle; b.BlueSkillInfo = skill; });
             default:
+                // The buff is given as the circle appears, before its SetLevel: the prefab holds the level-1 power.
+                var power = GameControllUIPanel.GetInstance.myPowerInformations;
+                skill.Power = power.MagicPowerBalance[(int)color].Level1Power * power.SizeMultiplePowers[size].multiplePower;
                 return Ui.Add<YellowMagicCircle>(prefab, y => { y.sizeLevel = size; y.myTrf = prefab.transform; y.myUnitInfo = info; y.myParticle = circle; y.myBuffInfo = skill; });
         }
     }

@@ -39,3 +39,31 @@ public static class Play
     public static DestroyableUnitsInfo Enemy => FiledObjectManager.GetInstance.EnemyDestroyableUnitsInfo;
     public static UnitCardSlot Slot(CardCategory c) => GameControllUIPanel.GetInstance.unitCardSlots[(int)c];
 }
+
+public static class Battle
+{
+    /// <summary>A stage with no random dealing and no enemy spawning, for placing cards by hand.</summary>
+    public static GameHost Quiet(string button = "Stage1", string prefs = null)
+    {
+        var host = Play.Stage(button, prefs);
+        GameControllUIPanel.GetInstance.GenCardLock();
+        GameControllUIPanel.GetInstance.ClearAllCard();
+        EnemyNexus.SetUnitStateIdle();
+        return host;
+    }
+
+    public static AINexus EnemyNexus => UnityEngine.Object.FindObjectOfType<StageManager>().EnemyNexus;
+
+    /// <summary>Deals a card to its slot and drags it onto the field at (x, z).</summary>
+    public static void Place(GameHost host, CardCategory category, ColorEnum color, float x, float z, SizeEnum size = SizeEnum.small)
+    {
+        var slot = Play.Slot(category);
+        slot.AddUnitCard(color, size);
+        Engine.Run(0.5f);
+        host.Drag(category.ToString(), slot.haveCardStack.Count - 1, x, z);
+    }
+
+    /// <summary>An enemy unit or building made by the enemy nexus, as its spawning does.</summary>
+    public static void Enemy(CardCategory category, ColorEnum color, float x, float z) =>
+        Play.Slot(category).DB_DropCardDatas.GetCardByIndexNumber((int)color, 0).MakeEnemyUnit(new Vector3(x, 0, z), 0);
+}

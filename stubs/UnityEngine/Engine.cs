@@ -43,7 +43,11 @@ namespace UnityEngine
         /// <summary>Clears every object, timer and scene: a fresh engine, for a new run in the same process.</summary>
         public static void Reset()
         {
-            foreach (var go in Live.ToList()) go.destroyed = true;
+            foreach (var go in Live.ToList())
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             Live.Clear(); behaviours.Clear(); engineComponents.Clear(); coroutines.Clear(); invokes.Clear();
             pendingDestroys.Clear(); scenes.Clear(); pendingScene = null; pendingOperation = null; ActiveScene = "";
             Time.time = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
