@@ -34,10 +34,9 @@ public static partial class Scenes
             Spawn(CardCategory.Unit, (ColorEnum)(stage % 4), SizeEnum.small, 6f),
             Spawn(CardCategory.Build, ColorEnum.Red, SizeEnum.small, 9f),
         }.Take(stage < 3 ? 2 : 4).ToArray();
+        StageExtras(stage, nexus);
     }
 
-    static void Tutorial(int tutorial)
-    {
-        Battlefield(tutorial);
-    }
+    /// <summary>What some stages hold besides the template (Extras.cs).</summary>
+    static partial void StageExtras(int stage, AINexus nexus);
 }

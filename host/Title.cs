@@ -20,7 +20,11 @@ public static partial class Scenes
         Ui.Button("UpgradeButton", select.fixingLowButtonsTrf, title.UpgradePanelTween);
         Ui.Button("StoreButton", select.fixingLowButtonsTrf, title.StorePanelTween);
         Ui.Button("RankingButton", select.fixingLowButtonsTrf, GameManager.GetInstance.stageEndPanel.Btn_Ranking);
+        TitleExtras(canvas.transform);
     }
+
+    /// <summary>What the title holds besides its panels (Extras.cs).</summary>
+    static partial void TitleExtras(Transform canvas);
 
     static StageSelectPanel StageSelect(TitleUIPannel title, Transform canvas)
     {
