@@ -52,6 +52,10 @@ public partial class GameHost
                     sb.AppendLine($"  {slot.myCategory} cards: " + string.Join(" ", slot.haveCardStack.Select(c => $"{(ColorEnum)c.unitSlotColorNumber}{c.unitSizeLevel}{(c.isLock ? "(locked)" : "")}"))
                         + $" {slot.OverCardText.text}".TrimEnd());
         }
+        var end = GameManager.GetInstance?.stageEndPanel;
+        if (end != null && Visible(end.WinPanel))
+            sb.AppendLine($"  win stars: {end.RateStars.Count(r => Visible(r.gameObject))}, coins falling: {end.fallCoinPoolManagers.Sum(f => f.transform.childCount - f.poolList.Count)}"
+                + (end.JamPanel.activeInHierarchy ? $", gem won: {end.JamImage.sprite?.name}" : ""));
         var field = FiledObjectManager.GetInstance;
         if (field != null && Engine.ActiveScene != "MainTitle")
         {

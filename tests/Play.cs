@@ -10,11 +10,15 @@ using Xunit;
 
 public static class Play
 {
+    /// <summary>The Debug.Log lines of the running game (the stand-in services log there too).</summary>
+    public static readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
+
     /// <summary>Starts the game with empty progress (or the given prefs file) and runs it to the title.</summary>
     public static GameHost Start(string scene = null, string prefs = null)
     {
         Environment.SetEnvironmentVariable("GAME_PREFS", prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-        Debug.Output = _ => { };
+        Log.Clear();
+        Debug.Output = Log.Add;
         return GameHost.Start(scene);
     }
 
@@ -33,6 +37,14 @@ public static class Play
         host.Tap(button);
         Engine.Run(2);
         return host;
+    }
+
+    /// <summary>Ends the stage as a win or a loss, as the fight would, and waits for its panel.</summary>
+    public static void End(bool win)
+    {
+        var nexus = win ? Enemy.Nexus : Player.Nexus;
+        nexus.BeAttacked(nexus.FullHP);
+        Engine.Run(6);
     }
 
     public static DestroyableUnitsInfo Player => FiledObjectManager.GetInstance.PlayerDestroyableUnitsInfo;
