@@ -36,11 +36,16 @@ public partial class GameHost
         sb.AppendLine($"== {Engine.ActiveScene} at {Time.time:0.##} s{(Time.timeScale == 0 ? " (paused)" : "")}");
         var shown = Engine.Objects.Where(Visible).ToList();
         sb.Append(StageList());
-        foreach (var t in shown.Select(g => g.GetComponent<Text>()).Where(t => t != null && !string.IsNullOrEmpty(t.text) && t.GetComponentInParent<StageSelectButton>() == null))
-            sb.AppendLine($"  {t.name}: {t.text}");
+        foreach (var t in shown.Select(g => g.GetComponent<Text>()).Where(t => t != null && !string.IsNullOrEmpty(t.text)
+            && t.GetComponentInParent<StageSelectButton>() == null && t.GetComponentInParent<UpgradeCardButton>() == null))
+            sb.AppendLine($"  {t.name}: {t.text}{(t.color.r < 0.9f || t.color.a < 0.9f ? " (dimmed)" : "")}");
+        foreach (var b in shown.Select(g => g.GetComponent<UpgradeCardButton>()).Where(b => b != null))
+            sb.AppendLine($"  {b.name}: {b.ViewLevelText.text}, price {b.ViewPriceText.text}{(b.ViewPriceText.color.r < 0.9f ? " (not buyable)" : "")}"
+                + (b.equipMark.activeSelf ? ", equipped" : "") + (b.myImage.sprite == b.changeSprite ? ", highlighted" : ""));
         foreach (var i in shown.Select(g => g.GetComponent<Image>()).Where(i => i != null && i.name.EndsWith("Bar")))
             sb.AppendLine($"  {i.name}: {i.fillAmount:0.##}");
-        var buttons = shown.Select(g => g.GetComponent<Button>()).Where(b => b != null && b.GetComponent<Image>().raycastTarget).Select(b => b.name);
+        var buttons = shown.Select(g => g.GetComponent<Button>()).Where(b => b != null && b.GetComponent<Image>().raycastTarget)
+            .Select(b => b.GetComponent<Image>().sprite is Sprite s && s.name != b.name ? $"{b.name}[{s.name}]" : b.name);
         sb.AppendLine("  buttons: " + string.Join(", ", buttons));
         var ui = GameControllUIPanel.GetInstance;
         if (ui != null)
