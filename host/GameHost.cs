@@ -14,6 +14,7 @@ public partial class GameHost
         Engine.Reset();
         CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Reload();
         UnityEngine.Random.InitState(1);
+        GameManager.tmpSceneName = null;
         Scenes.Register();
         Engine.LoadFirstScene(scene);
         return new GameHost();

@@ -75,7 +75,11 @@ namespace UnityEngine
             go.transform.SetScene(true);
         }
 
-        public static void LoadFirstScene(string name = null) => LoadNow(name ?? scenes[0].name);
+        public static void LoadFirstScene(string name = null)
+        {
+            pendingScene = name ?? scenes[0].name;
+            LoadPending();
+        }
 
         public static void Step()
         {
@@ -110,7 +114,13 @@ namespace UnityEngine
                 DestroyNow(d.obj);
             }
             pendingOperation?.Advance();
-            if (pendingScene != null)
+            LoadPending();
+        }
+
+        /// <summary>A load asked for while a scene is built (in Awake) happens before the next frame's scripts run.</summary>
+        static void LoadPending()
+        {
+            while (pendingScene != null)
             {
                 var name = pendingScene;
                 pendingScene = null;
