@@ -37,15 +37,8 @@ public static partial class Scenes
         switch (stage % 10)
         {
             case 4:
-                var power = Balance.Power(); // its SetLevel comes after Init and keeps HP: it starts at its level-1 HP
-                float hp = power.BuildPowerBalance[(int)ColorEnum.Yellow].Level1Hp * power.SizeMultiplePowers[1].multiplePower;
                 foreach (var x in new[] { -12f, 12f })
-                {
-                    var gen = Ui.Add<AIGeneratorBuild>(Ui.Node3D("EnemyGenerator", null, new Vector3(x, 0, 32)));
-                    gen.myDestroyableUnit = EnemyBuilding(gen, hp, gen.StopCor);
-                    gen.GenArea = 4;
-                    gen.myGenInfos = new[] { Spawn(CardCategory.Unit, ColorEnum.Blue, size, 8f), Spawn(CardCategory.Unit, ColorEnum.Yellow, size, 10f) };
-                }
+                    Generator("EnemyGenerator", new Vector3(x, 0, 32), Spawn(CardCategory.Unit, ColorEnum.Blue, size, 8f), Spawn(CardCategory.Unit, ColorEnum.Yellow, size, 10f));
                 break;
             case 6:
                 var barracks = Ui.Add<AIPartternGen>(Ui.Node3D("EnemyBarracks", null, new Vector3(0, 0, 34)));

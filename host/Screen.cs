@@ -57,6 +57,14 @@ public partial class GameHost
                     sb.AppendLine($"  {slot.myCategory} cards: " + string.Join(" ", slot.haveCardStack.Select(c => $"{(ColorEnum)c.unitSlotColorNumber}{c.unitSizeLevel}{(c.isLock ? "(locked)" : "")}"))
                         + $" {slot.OverCardText.text}".TrimEnd());
         }
+        var tutorial = ui?.tutorialPanel;
+        if (tutorial != null && tutorial.DragIconImg.gameObject.activeInHierarchy)
+        {
+            var target = (Vector2)typeof(TutorialPanel).GetField("targetPosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tutorial);
+            var screen = new Vector3(target.x / tutorial.myCanvas.sizeDelta.x * Screen.width, target.y / tutorial.myCanvas.sizeDelta.y * Screen.height);
+            sb.AppendLine(Physics.Raycast(Camera.main.ScreenPointToRay(screen), out var hit)
+                ? $"  drag icon: {tutorial.DragIconImg.sprite?.name} to {Place(hit.point)}" : "  drag icon shown");
+        }
         var end = GameManager.GetInstance?.stageEndPanel;
         if (end != null && Visible(end.WinPanel))
             sb.AppendLine($"  win stars: {end.RateStars.Count(r => Visible(r.gameObject))}, coins falling: {end.fallCoinPoolManagers.Sum(f => f.transform.childCount - f.poolList.Count)}"
