@@ -171,7 +171,7 @@ public static partial class Scenes
         return nexus;
     }
 
-    static void Field(FiledObjectManager field, Transform canvas, Particles particles)
+    static void Field(FiledObjectManager field, Transform canvas)
     {
         var player = Ui.Node3D("PlayerNexus", field.transform, new Vector3(0, 0, -50), false);
         player.layer = UnitLayer;

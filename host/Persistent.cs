@@ -61,7 +61,7 @@ public static partial class Scenes
         ui.mySettingPlanel = Settings(ui, game.stageEndPanel, canvas.transform);
         ui.tutorialPanel = TutorialUi(canvas.transform);
         Curtains(ui, canvas.transform);
-        Field(field, canvas.transform, particles);
+        Field(field, canvas.transform);
     }
 
     /// <summary>Gives every IntSaver and BoolSaver field its own key: the field's name.</summary>
@@ -79,13 +79,11 @@ public static partial class Scenes
         var sounds = Ui.Add<SoundManager>(Ui.Node("SoundManager", parent, true, false));
         foreach (var f in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource)))
             f.SetValue(sounds, Ui.Sound(f.Name, sounds.transform));
-        sounds.bgmSound.loop = true;
     }
 
     public class Particles
     {
-        public CommonParticleManager common;
-        public ParticlePoolManager boom, poison, hit, meteor, stun;
+        public ParticlePoolManager boom, poison, hit, meteor;
         public ProjecttilePoolManager missiles;
         public FireBallPoolManager fireBalls;
     }
@@ -117,7 +115,7 @@ public static partial class Scenes
     {
         var root = Ui.Node("Particles", parent, true, false).transform;
         var c = Ui.Add<CommonParticleManager>(root.gameObject);
-        var p = new Particles { common = c };
+        var p = new Particles();
         c.YellowBoomEffect = ParticlePool("YellowBoom", root);
         c.BlueStunEffect = ParticlePool("BlueStun", root, true);
         c.PoisonEffect = ParticlePool("Poison", root, true);

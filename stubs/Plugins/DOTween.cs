@@ -26,7 +26,6 @@ namespace DG.Tweening
         internal TweenCallback onStart, onComplete;
 
         public bool IsPlaying() => !killed && !completed;
-        public bool IsActive() => !killed && !completed;
 
         public void Kill(bool complete = false)
         {
@@ -160,8 +159,6 @@ namespace DG.Tweening
         internal static Tweener Vector(object target, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float duration) =>
             Make(target, g, s, end, duration, (a, b, t) => a + (b - a) * t, Vector3.Distance, (a, b) => a + b);
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            Float(null, getter, setter, endValue, duration);
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration) =>
             Float(null, () => getter(), v => setter((int)Math.Round(v)), endValue, duration);
         public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration) =>
@@ -233,5 +230,6 @@ namespace DG.Tweening
         }
 
         public void DOKill() => tween?.Kill();
+
     }
 }

@@ -55,13 +55,11 @@ namespace UnityEngine
         {
             if (runtimeAnimatorController != null && runtimeAnimatorController.triggers.TryGetValue(name, out var s)) Enter(s);
         }
-        public void ResetTrigger(string name) { }
         public void SetBool(string name, bool value)
         {
             boolValues[name] = value;
             if (runtimeAnimatorController != null && runtimeAnimatorController.bools.TryGetValue((name, value), out var s) && current?.name != s) Enter(s);
         }
-        public bool GetBool(string name) => boolValues.TryGetValue(name, out var v) && v;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { stateName = current?.name, normalizedTime = current == null ? 0 : time / current.length };
@@ -101,7 +99,6 @@ namespace UnityEngine
 
         public bool isPlaying => playing;
         public void Play() { playing = true; time = 0f; }
-        public void Stop() => playing = false;
 
         void IEngineComponent.OnLive(bool live)
         {
@@ -117,43 +114,29 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object { }
-
     public class AudioSource : Behaviour
     {
         /// <summary>The names of the sounds played since the host last read them.</summary>
         public static readonly List<string> Played = new List<string>();
-        public AudioClip clip;
         public bool mute;
-        public bool loop;
-        public float volume = 1f;
-        [NonSerialized] bool playing;
-        public bool isPlaying => playing;
 
         public void Play()
         {
             if (mute) return;
-            playing = loop;
             Played.Add(name);
         }
-        public void Stop() => playing = false;
     }
 
     public class Mesh : Object { }
     public class Sprite : Object { }
-    public class Material : Object { public Color color = Color.white; }
 
-    public class Renderer : Behaviour
-    {
-        public Material material;
-    }
+    public class Renderer : Behaviour { }
 
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
         public Vector2 size = Vector2.one;
     }
@@ -161,7 +144,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 }
 
@@ -181,7 +163,6 @@ namespace UnityEngine.AI
             set { target = value; hasPath = true; }
         }
 
-        public float remainingDistance => hasPath ? Flat(target - transform.position).magnitude : 0f;
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
 
@@ -202,7 +183,5 @@ namespace UnityEngine.AI
     public class NavMeshObstacle : Behaviour
     {
         public Vector3 size = Vector3.one;
-        public Vector3 center;
-        public bool carving;
     }
 }

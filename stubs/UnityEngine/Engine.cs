@@ -22,15 +22,14 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Behaviour> engineComponents = new List<Behaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour target, string method, float time, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour target, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static string pendingScene;
         internal static AsyncOperation pendingOperation;
-        public static bool Building { get; internal set; }
+        internal static bool Building { get; set; }
         public static string ActiveScene { get; private set; } = "";
-        public static int ExceptionCount { get; internal set; }
 
         public static IEnumerable<GameObject> Objects => Live.Where(g => g.activeInHierarchy);
         public static IEnumerable<GameObject> AllObjects => Live.Where(g => !g.transform.root.gameObject.isPrefab);
@@ -50,7 +49,7 @@ namespace UnityEngine
             }
             Live.Clear(); behaviours.Clear(); engineComponents.Clear(); coroutines.Clear(); invokes.Clear();
             pendingDestroys.Clear(); scenes.Clear(); pendingScene = null; pendingOperation = null; ActiveScene = "";
-            Time.time = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
+            Time.time = 0; Time.frameCount = 0; Time.timeScale = 1;
             Input.pressed.Clear();
             AudioSource.Played.Clear();
             IronSourceEvents.Clear();
@@ -58,7 +57,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs code as the scene loader does: objects made in it wake only when it ends.</summary>
-        public static void Build(Action build)
+        internal static void Build(Action build)
         {
             bool outer = Building;
             Building = true;
@@ -84,8 +83,6 @@ namespace UnityEngine
         public static void Step()
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = FrameTime;
-            Time.unscaledTime += FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
 
@@ -247,7 +244,6 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static bool HasMethod(Component c, string name) => FindMethod(c.GetType(), name) != null;
 
         internal static object Call(Component target, string name)
         {
@@ -257,8 +253,6 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
 
-        internal static object CallByName(Component target, string name) => Call(target, name);
-
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var c = new Coroutine(owner, routine);
@@ -267,14 +261,7 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in coroutines.Where(c => c.owner == owner && (routine == null || c.stack.Contains(routine)))) c.Stop();
-        }
-
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) => invokes.Add((target, method, Time.time + time, repeat));
-        internal static void CancelInvoke(MonoBehaviour target, string method) => invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour target, string method) => invokes.Any(i => i.target == target && i.method == method);
+        internal static void AddInvoke(MonoBehaviour target, string method, float time) => invokes.Add((target, method, Time.time + time));
 
         static void RunInvokes()
         {
@@ -282,7 +269,6 @@ namespace UnityEngine
             {
                 invokes.Remove(i);
                 if (i.target.destroyed) continue;
-                if (i.repeat > 0) invokes.Add((i.target, i.method, i.time + i.repeat, i.repeat));
                 Call(i.target, i.method);
             }
         }

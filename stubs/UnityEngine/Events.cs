@@ -25,9 +25,6 @@ namespace UnityEngine.Events
             (calls ??= new List<Delegate>()).Add(call);
         }
 
-        /// <summary>Removes every listener equal to call (same method on the same target).</summary>
-        protected void RemoveCall(Delegate call) => calls?.RemoveAll(c => c.Equals(call));
-
         protected Delegate[] CurrentCalls() => calls == null ? Array.Empty<Delegate>() : calls.ToArray();
 
         public void RemoveAllListeners() => calls?.Clear();
@@ -37,7 +34,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -49,7 +45,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0)
         {

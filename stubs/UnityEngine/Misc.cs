@@ -11,14 +11,10 @@ namespace UnityEngine
         public static void Log(object message) => Output(message?.ToString() ?? "Null");
         public static void LogWarning(object message) => Output("Warning: " + message);
         public static void LogError(object message) => Output("Error: " + message);
-        public static void LogException(Exception e)
-        {
-            Engine.ExceptionCount++;
-            Output("Exception: " + e);
-        }
+        public static void LogException(Exception e) => Output("Exception: " + e);
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -28,14 +24,9 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
     }
 
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
-
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static void OpenURL(string url) => Debug.Log("[Application] open " + url);
-        public static void Quit() => Debug.Log("[Application] quit");
     }
 
     public static class Screen
@@ -78,7 +69,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex => Engine.SceneIndex(name);
     }
 
     public static class SceneManager

@@ -20,15 +20,8 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.CallByName(this, methodName));
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -38,29 +31,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) => this.seconds = seconds;
-    }
-
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float seconds) => this.seconds = seconds;
-    }
-
-    public class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => !predicate();
     }
 
     public class Coroutine : YieldInstruction
@@ -99,18 +69,11 @@ namespace UnityEngine
                         float until = Time.time + w.seconds;
                         ready = () => Time.frameCount > frame && Time.time >= until - 1e-5f;
                         return;
-                    case WaitForSecondsRealtime w:
-                        float untilReal = Time.realtimeSinceStartup + w.seconds;
-                        ready = () => Time.frameCount > frame && Time.realtimeSinceStartup >= untilReal - 1e-5f;
-                        return;
                     case Coroutine c:
                         ready = () => c.done;
                         return;
                     case AsyncOperation op:
                         ready = () => op.isDone;
-                        return;
-                    case CustomYieldInstruction y:
-                        ready = () => !y.keepWaiting;
                         return;
                     case IEnumerator nested:
                         stack.Push(nested);
@@ -127,12 +90,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
     }
 }

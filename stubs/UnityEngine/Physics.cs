@@ -57,12 +57,10 @@ namespace UnityEngine
         public Vector3 point;
         public float distance;
         public Collider collider;
-        public Transform transform => collider?.transform;
     }
 
     public class Collider : Behaviour
     {
-        public bool isTrigger;
         internal virtual bool Raycast(Ray ray, out float distance) { distance = 0; return false; }
     }
 

@@ -24,7 +24,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public class Image : Graphic
