@@ -49,8 +49,7 @@ public class TutorialTests
 
     static void Win(GameHost host)
     {
-        Play.Enemy.Nexus.BeAttacked(Play.Enemy.Nexus.FullHP);
-        Engine.Run(6);
+        Play.End(true);
         Assert.True(GameManager.GetInstance.stageEndPanel.WinPanel.activeInHierarchy);
     }
 
