@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentTrf;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -29,7 +29,6 @@ namespace UnityEngine
         public Transform parent { get => parentTrf; set => SetParent(value, true); }
         public Transform root => parentTrf == null ? this : parentTrf.root;
         public int childCount => children.Count;
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public void SetSiblingIndex(int index)
         {
