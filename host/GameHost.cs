@@ -42,7 +42,7 @@ public partial class GameHost
     {
         var button = Engine.AllObjects.Where(g => g.name == name).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null && b.gameObject.activeInHierarchy)
             ?? Engine.AllObjects.Where(g => g.name == name).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null);
-        string refusal = button == null ? "there is no button" : !Visible(button.gameObject) ? "it is hidden"
+        string refusal = button == null ? "there is no button" : Blocked() ? "it is blocked" : !Visible(button.gameObject) ? "it is hidden"
             : button.GetComponent<Image>() is Image image && !image.raycastTarget ? "it takes no touches"
             : !button.interactable ? "it is not interactable" : null;
         if (refusal != null)
@@ -55,12 +55,20 @@ public partial class GameHost
         return true;
     }
 
+    /// <summary>The touch lock: a full-screen image that takes every touch while it is shown.</summary>
+    static bool Blocked() => GameControllUIPanel.GetInstance is GameControllUIPanel ui && ui.TouchLockPanel.activeInHierarchy && ui.TouchLockPanel.GetComponent<Image>().raycastTarget;
+
     /// <summary>
     /// Drags card `index` of a slot onto the field point (x, 0, z): the finger goes down on the
     /// card, moves, and is released below the point by GameManager.dragUpPosition.
     /// </summary>
     public bool Drag(string slot, int index, float x, float z)
     {
+        if (Blocked())
+        {
+            Console.WriteLine("drag: it is blocked");
+            return false;
+        }
         var slots = GameControllUIPanel.GetInstance.unitCardSlots;
         var cardSlot = slots[(int)Enum.Parse<CardCategory>(slot)];
         if (index >= cardSlot.haveCardStack.Count)

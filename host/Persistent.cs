@@ -78,7 +78,11 @@ public static partial class Scenes
     {
         var sounds = Ui.Add<SoundManager>(Ui.Node("SoundManager", parent, true, false));
         foreach (var f in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource)))
-            f.SetValue(sounds, Ui.Sound(f.Name, sounds.transform));
+        {
+            var source = Ui.Sound(f.Name, sounds.transform);
+            source.playOnAwake = source.loop = f.Name == "bgmSound"; // the music starts with the scene and loops
+            f.SetValue(sounds, source);
+        }
     }
 
     public class Particles
@@ -154,13 +158,13 @@ public static partial class Scenes
 
     static void Curtains(GameControllUIPanel ui, Transform canvas)
     {
-        ui.LeftCutton = Ui.Rect("CurtainLeft", canvas, false);
+        ui.LeftCutton = Ui.Rect("CurtainLeft", ui.ControllerPanel.transform, false);
         ui.LeftCutton.anchoredPosition = Vector2.left * 621;
-        ui.RightCutton = Ui.Rect("CurtainRight", canvas, false);
+        ui.RightCutton = Ui.Rect("CurtainRight", ui.ControllerPanel.transform, false);
         ui.RightCutton.anchoredPosition = Vector2.right * 621;
         ui.BT = Ui.Node("CurtainLogo", ui.LeftCutton, false);
         ui.TS = Ui.Node("CurtainTitle", ui.RightCutton, false);
-        ui.TouchLockPanel = Ui.Node("TouchLock", canvas, false);
+        ui.TouchLockPanel = Ui.Image("TouchLock", canvas, false).gameObject;
         SetField(ui, "eventSystem", canvas.gameObject.AddComponent<EventSystem>());
     }
 }

@@ -26,6 +26,7 @@ public partial class GameHost
         if (!Visible(select.stagePanelTrf.gameObject)) return curtains;
         string Label(StageSelectButton b) =>
             (b.isTutorialStage ? "T" : "") + b.myStageValue + (b.myImage.raycastTarget ? "" : "(dark)")
+            + (select.BounsPanel.parent == b.transform && select.BounsPanel.gameObject.activeSelf ? $"({select.BounsPanelText.text})" : "")
             + new string('*', b.RateStarObject.Count(o => o.activeSelf)) + (b.myImage.sprite == select.Selected_Stage_btn ? "(selected)" : "");
         return curtains + "  stages: " + string.Join(" ", select.myTutorialStageSelectButtons.Concat(select.myStageSelectButtons).Select(Label)) + "\n";
     }
@@ -81,6 +82,8 @@ public partial class GameHost
             foreach (var g in shown.Where(g => g.GetComponent<AIObject>() is AIObject a && !(a is AINexus) && (g.GetComponent<DestroyableUnit>() == null || g.GetComponent<DestroyableUnit>().HP <= 0)))
                 sb.AppendLine($"  {(g.GetComponent<AIObject>().GetIsPalyerUnit() ? "player" : "enemy")} {g.name.Replace("(Clone)", "")} at {Place(g.transform.position)}");
         }
+        var music = SoundManager.GetInstance?.bgmSound;
+        if (music != null && music.isPlaying) sb.AppendLine($"  music: {(music.mute ? "muted" : "playing")}");
         if (AudioSource.Played.Count > 0) sb.AppendLine("  sounds: " + string.Join(", ", AudioSource.Played));
         AudioSource.Played.Clear();
         return sb.ToString();

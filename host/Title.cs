@@ -152,7 +152,7 @@ public static partial class Scenes
             s.myCardCategory = CardCategory.Unit;
             s.myIntSaver = new IntSaver { SaveKeyName = "GreenCardAdStack" };
             s.fadeImage = stackGo.AddComponent<Image>();
-            s.UpgradePanelStackText = Ui.Text("GreenCardAdCountUpgrade", stackGo.transform);
+            s.UpgradePanelStackText = Ui.Text("GreenCardAdCountUpgrade", canvas.GetComponent<TitleUIPannel>().myUpgradePanel.upgradeCardButtonPanels[(int)s.myCardCategory].transform);
             s.StorePanelStackText = Ui.Text("GreenCardAdCount", stackGo.transform);
         });
         stackGo.AddComponent<Button>().onClick.AddListener(() =>

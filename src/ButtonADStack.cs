@@ -18,6 +18,7 @@ public class ButtonADStack : MonoBehaviour
     public void StackUp()
     {
         myIntSaver.PlusValue(1);
+        if (myIntSaver.GetValue() >= 5) Singleton<GameControllUIPanel>.GetInstance.SetUsableCard(myCardCategory, ColorEnum.Green);
         SetStackText();
     }
 

@@ -28,10 +28,10 @@ public struct EndBoxPanelInfos
 
     public void SetGoldText(int value)
     {
-        GoldText.text = " " + value.ToString(" ");
+        GoldText.text = " " + value.ToString("N0");
     }
     public void SetBonusGoldText(int value)
     {
-        BonusGoldText.text = " " + value.ToString(" ");
+        BonusGoldText.text = " " + value.ToString("N0");
     }
 }

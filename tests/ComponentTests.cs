@@ -57,4 +57,44 @@ public class ComponentTests
         Battle.Place(host, CardCategory.Unit, ColorEnum.Blue, 0, -44);
         Assert.Single(Play.Player.DestroyableUnitList);
     }
+
+    [Fact]
+    public void TheTitlesPreviewCornerAnimatesShootsRollsLoadsAndReloadsTheTitle()
+    {
+        var host = Play.Title();
+        string Shown(string name) => GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+        host.Tap("PreviewAttack");
+        Engine.Run(1);
+        Assert.Equal("Attack, hit", Shown("PreviewPose"));
+        Engine.Run(0.6f);
+        Assert.Equal("Idle", Shown("PreviewPose"));
+        host.Tap("PreviewDead");
+        Assert.False(host.Tap("PreviewAttack"));
+        Assert.False(host.Tap("PreviewWalk"));
+        host.Tap("PreviewIdle");
+        Assert.True(host.Tap("PreviewWalk"));
+
+        host.Tap("PreviewShoot");
+        Engine.Run(2.5f);
+        Assert.Equal("(6 ahead, 8.5 up)", Shown("PreviewBullets"));
+        Engine.Run(2.6f);
+        Assert.Equal("none", Shown("PreviewBullets"));
+
+        host.Tap("RollDice");
+        Engine.Run(0.5f);
+        Assert.Contains(Shown("DiceFace"), new[] { "Red", "Green", "Blue", "Yellow" });
+
+        host.Tap("LoadingTest");
+        Engine.Run(0.5f);
+        Assert.InRange(Object.FindObjectOfType<LoadingBar>().LoadingBarImage.fillAmount, 0.4f, 0.6f);
+        Engine.Run(0.6f);
+        Assert.False(Object.FindObjectOfType<LoadingBar>().myGameObject.activeSelf);
+
+        var title = Object.FindObjectOfType<TitleUIPannel>();
+        host.Tap("MoveStage1");
+        Engine.Run(1);
+        Assert.True(title == null);
+        Assert.Equal("MainTitle", Engine.ActiveScene);
+        Assert.NotNull(Object.FindObjectOfType<TitleUIPannel>());
+    }
 }

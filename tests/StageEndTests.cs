@@ -15,7 +15,9 @@ public class StageResultTests
         int reward = GameManager.GetInstance.inGameInfos.RewardMoney / 2;
         float left = GameManager.GetInstance.inGameInfos.Percentage();
         Play.End(true);
-        Assert.Equal(reward + (int)(reward * left), ValueManager.GetInstance.GetMoneyValue());
+        int paid = reward + (int)(reward * left);
+        Assert.Equal(paid, ValueManager.GetInstance.GetMoneyValue());
+        Assert.Contains($"WinGold:  {paid:N0}\n  WinBonusGold:  {paid * 2:N0}\n", host.Show());
         Engine.Run(1.5f);
         Assert.Equal(3, Panel.RateStars.Count(s => s.gameObject.activeSelf));
         Assert.All(Panel.fallCoinPoolManagers, f => Assert.Equal(8, f.transform.childCount));
@@ -27,6 +29,13 @@ public class StageResultTests
         var button = Object.FindObjectOfType<StageSelectPanel>().myStageSelectButtons[0];
         Assert.Equal(3, button.RateStarObject.Count(s => s.activeSelf));
         Assert.True(Object.FindObjectOfType<StageSelectPanel>().myStageSelectButtons[1].myImage.raycastTarget);
+        Assert.DoesNotContain("\n  curtains:", host.Show());
+        host.Tap("Stage2");
+        host.Tap("Stage2");
+        Engine.Run(1);
+        Assert.Contains("\n  curtains: moving", host.Show());
+        Engine.Run(1);
+        Assert.Contains("\n  curtains: open", host.Show());
     }
 
     [Fact]
@@ -57,8 +66,11 @@ public class StageResultTests
     {
         var prefs = Path.GetTempFileName();
         Play.Stage("Stage1", prefs);
+        int reward = GameManager.GetInstance.inGameInfos.RewardMoney / 2;
+        int paid = reward + (int)(reward * GameManager.GetInstance.inGameInfos.Percentage());
         Play.End(false);
         Assert.True(Panel.LosePanel.activeInHierarchy);
+        Assert.Equal((" 0", " " + paid.ToString("N0")), (Panel.losePanelBoxInfos.GoldText.text, Panel.losePanelBoxInfos.BonusGoldText.text));
         var host = Play.Stage("Stage1", prefs);
         Play.End(false);
         Assert.False(Panel.LosePanel.activeSelf);
@@ -137,6 +149,8 @@ public class StageEndButtonTests
         Assert.NotEmpty(Play.Player.DestroyableUnitList);
         Assert.NotEmpty(Play.Slot(CardCategory.Unit).haveCardStack);
         Assert.True(host.Tap(button));
+        Assert.False(host.Tap("WinStore"));
+        Assert.False(host.Drag("Unit", 0, 0, -44));
         Engine.Run(1.1f);
         Assert.Equal(0f, GameControllUIPanel.GetInstance.LeftCutton.anchoredPosition.x, 0);
         Assert.Empty(Play.Player.DestroyableUnitList);

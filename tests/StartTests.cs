@@ -35,5 +35,25 @@ public class StartTests
         Assert.True(GameControllUIPanel.GetInstance.ControllerPanel.activeSelf);
         Assert.Equal(2500f, Play.Enemy.Nexus.FullHP);
         Assert.Equal(3000f, Play.Player.Nexus.HP);
+
+        // With four stages cleared, some title loads draw a cleared stage as a bonus that pays twice.
+        ValueManager.GetInstance.lastClearStageNumberSaver.SetValue(4);
+        host.Tap("SettingButton");
+        host.Tap("PauseHome");
+        Engine.Run(8);
+        for (int i = 0; i < 20 && !Object.FindObjectOfType<StageSelectPanel>().BounsPanel.gameObject.activeSelf; i++)
+        {
+            host.Tap("MoveStage1");
+            Engine.Run(8);
+        }
+        var bonus = Object.FindObjectOfType<StageSelectPanel>().myStageSelectButtons.Single(b => b.isBonusStage);
+        Assert.Contains($" {bonus.myStageValue}(X2)", host.Show());
+        host.Tap(bonus.name);
+        host.Tap(bonus.name);
+        Engine.Run(2);
+        int reward = GameManager.GetInstance.inGameInfos.RewardMoney / 2;
+        int paid = reward + (int)(reward * GameManager.GetInstance.inGameInfos.Percentage());
+        Play.End(true);
+        Assert.Equal(paid * 2, ValueManager.GetInstance.GetMoneyValue());
     }
 }

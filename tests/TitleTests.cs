@@ -97,9 +97,11 @@ public class SettingsAndStoreTests
     {
         var prefs = Path.GetTempFileName();
         var host = Play.Title(prefs);
+        Assert.Contains("\n  music: playing", host.Show());
         host.Tap("SettingButton");
         host.Tap("Music");
         host.Tap("Effects");
+        Assert.Contains("\n  music: muted", host.Show());
         var settings = GameControllUIPanel.GetInstance.mySettingPlanel;
         Assert.Equal(settings.BGMOffImage, settings.TitleBGMButton.sprite);
         Assert.True(SoundManager.GetInstance.bgmSound.mute);
@@ -116,6 +118,12 @@ public class SettingsAndStoreTests
         settings = GameControllUIPanel.GetInstance.mySettingPlanel;
         Assert.Equal(settings.EffectOffImage, settings.TitleEffectButton.sprite);
         Assert.True(GameControllUIPanel.GetInstance.mySettingPlanel.CheckButtons[2].activeSelf);
+        Assert.Contains("\n  music: muted", host.Show());
+
+        host = Play.Stage("Stage1", prefs);
+        host.Tap("SettingButton");
+        host.Tap("GameMusic");
+        Assert.Contains("\n  music: playing", host.Show());
     }
 
     [Fact]
@@ -128,16 +136,21 @@ public class SettingsAndStoreTests
         Assert.True(host.Tap("NoAdsPackage"));
         Assert.Contains(Play.Log, l => l.Contains("not paid"));
         Assert.False(ValueManager.GetInstance.NoAdsSaver.GetValue());
-        Assert.True(host.Tap("GreenCardAd"));
-        Assert.Equal("1/5", GameObject.Find("GreenCardAdCount").GetComponent<UnityEngine.UI.Text>().text);
+        for (int i = 0; i < 5; i++) Assert.True(host.Tap("GreenCardAd"));
+        Assert.Contains("\n  GreenCardAdCount: 5/5\n", host.Show());
+        Assert.False(host.Tap("GreenCardAd"));
 
         ValueManager.GetInstance.NoAdsSaver.SetValue(true);
-        GameControllUIPanel.GetInstance.SetUsableCard(CardCategory.Unit, ColorEnum.Green);
         host = Play.Title(prefs);
         host.Tap("StoreButton");
         Engine.Run(1);
         Assert.Equal(0.8f, GameObject.Find("NoAdsFade").GetComponent<UnityEngine.UI.Image>().color.a, 2);
         Assert.False(host.Tap("GreenCardAd"));
+        host.Tap("StoreClose");
+        Engine.Run(1);
+        host.Tap("UpgradeButton");
+        Engine.Run(1);
+        Assert.Contains("\n  GreenCardAdCountUpgrade: 5/5\n", host.Show());
     }
 }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Animator, particles, audio and renderers. The Animator plays the states the
 // host describes in a RuntimeAnimatorController (clip length, loop or following state, animation
 // events calling methods by name on every component of its object); particles play for their
-// duration; audio records what was played; renderers hold data only.
+// duration; audio records what was played and keeps a looping source playing; renderers hold data only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -114,17 +114,32 @@ namespace UnityEngine
         }
     }
 
-    public class AudioSource : Behaviour
+    public class AudioSource : Behaviour, IEngineComponent
     {
         /// <summary>The names of the sounds played since the host last read them.</summary>
         public static readonly List<string> Played = new List<string>();
         public bool mute;
+        public bool loop;
+        public bool playOnAwake = true;
+        [NonSerialized] bool playing;
+
+        /// <summary>A looping source plays on (muted or not) until its object goes; a clip has no length here, so a one-shot ends at once.</summary>
+        public bool isPlaying => playing;
 
         public void Play()
         {
+            playing = loop;
             if (mute) return;
             Played.Add(name);
         }
+
+        void IEngineComponent.OnLive(bool live)
+        {
+            if (live && playOnAwake && !playing) Play();
+            if (!live) playing = false;
+        }
+
+        void IEngineComponent.Tick(float dt) { }
     }
 
     public class Mesh : Object { }
