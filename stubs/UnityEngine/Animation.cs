@@ -135,7 +135,7 @@ namespace UnityEngine
 
         void IEngineComponent.OnLive(bool live)
         {
-            if (live && playOnAwake && !playing) Play();
+            if (live && playOnAwake) Play();
             if (!live) playing = false;
         }
 

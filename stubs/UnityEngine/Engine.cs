@@ -157,7 +157,7 @@ namespace UnityEngine
                 if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
                 if (mb.enabled && !mb.live && !mb.destroyed && mb.gameObject.activeInHierarchy) { mb.live = true; Call(mb, "OnEnable"); }
             }
-            else if (c is IEngineComponent ec && ((Behaviour)c).enabled) ec.OnLive(true);
+            else if (c is IEngineComponent ec && ((Behaviour)c).enabled && !((Behaviour)c).live) { ((Behaviour)c).live = true; ec.OnLive(true); }
         }
 
         static void Sleep(Component c)
@@ -166,7 +166,7 @@ namespace UnityEngine
             {
                 if (mb.live) { mb.live = false; Call(mb, "OnDisable"); }
             }
-            else if (c is IEngineComponent ec && ((Behaviour)c).enabled) ec.OnLive(false);
+            else if (c is IEngineComponent ec && ((Behaviour)c).live) { ((Behaviour)c).live = false; ec.OnLive(false); }
         }
 
         internal static void Activate(GameObject go)

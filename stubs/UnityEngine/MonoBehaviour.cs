@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        [NonSerialized] internal bool awoken, started, live;
+        [NonSerialized] internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -121,6 +121,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         bool isEnabled = true;
+        [NonSerialized] internal bool live;
         public bool enabled
         {
             get => isEnabled;
