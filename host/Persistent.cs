@@ -49,7 +49,6 @@ public static partial class Scenes
 
         values.PriceBalanceValues = Balance.Prices();
         Saver(values);
-        values.tutorialStageRateSaverName = "TutorialStageRate";
         values.GemValues = new int[4];
         values.RewardEvent = new UnityEngine.Events.UnityEvent();
 

@@ -51,7 +51,7 @@ public class ValueManager : Singleton<ValueManager>
 
     public string stageRateSaverName = "StageRate";
 
-    public string tutorialStageRateSaverName = "StageRate";
+    public string tutorialStageRateSaverName = "TutorialStageRate";
 
     private string FirstTrySaverName = "FirstTry";
 
