@@ -54,6 +54,10 @@ public class GenArea : MonoBehaviour
     }
     public void Init()
     {
+        if (SizeChangeTween != null)
+        {
+            SizeChangeTween.Kill();
+        }
         sizeUpStack = 0;
         SetAreaByLevel(0);
     }

@@ -151,6 +151,12 @@ public class BuildingAndSpellTests
         var tower = Play.Player.DestroyableUnitList.Single();
         tower.BeAttacked(tower.FullHP);
         Assert.Equal(0, area.NowGenArea);
+
+        area.Init();
+        Engine.Run(1);
+        Battle.Place(host, CardCategory.Unit, ColorEnum.Blue, 0, -44);
+        Engine.Run(1);
+        Assert.False(area.myObj.activeSelf);
     }
 
     [Fact]
