@@ -64,7 +64,7 @@ public class AIUnit : AIObject
     public IEnumerator AfterWaitTime()
     {
         yield return new WaitForSeconds(1);
-        if(Singleton<GameManager>.GetInstance.gameState == GameState.Gaming)
+        if(Singleton<GameManager>.GetInstance.gameState == GameState.Gaming && myDestroyalbeUnit.HP > 0)
         {
             Init();
         }
@@ -355,8 +355,14 @@ public class AIUnit : AIObject
         if (isStun)
         {
             isStun = false;
-            myAnimator.speed = 1;
-            NavPlay();
+            if (!isStop)
+            {
+                myAnimator.speed = 1;
+                if (nowState == AIUnitState.Move)
+                {
+                    NavPlay();
+                }
+            }
             TmpParticle.DisableObject();
             TmpParticle = null;
         }
@@ -427,7 +433,7 @@ public class AIUnit : AIObject
     }
     public void RemoveBuff(YellowMagicCircle ymC)
     {
-        if (myBuffs.Count > 0)
+        if (myBuffs.Contains(ymC))
         {
             myAttacker.Power *= 1 / ymC.myBuffInfo.Power;
 
@@ -578,10 +584,13 @@ public class AIUnit : AIObject
     public override void StopOff()
     {
         isStop = false;
-        if (nowState == AIUnitState.Move)
+        if (nowState == AIUnitState.Move && !isStun)
         {
             NavPlay();
         }
-        myAnimator.speed = 1;
+        if (!isStun && !isWait)
+        {
+            myAnimator.speed = 1;
+        }
     }
 }
