@@ -52,7 +52,9 @@ public class MoveTest : MonoBehaviour
     public void Walking()
     {
         animator.SetBool("isWalking", true);
-        // Clears any running attack so the walk state does not overlap it.
+        // Clears any running attack, with its pending delayed calls, so the walk state does not
+        // overlap it.
+        CancelInvoke();
         AttackFinished();
         animator.SetBool("isIdle", false);
     }

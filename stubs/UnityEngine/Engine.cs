@@ -262,6 +262,7 @@ namespace UnityEngine
         }
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time) => invokes.Add((target, method, Time.time + time));
+        internal static void CancelInvokes(MonoBehaviour target) => invokes.RemoveAll(i => i.target == target);
 
         static void RunInvokes()
         {

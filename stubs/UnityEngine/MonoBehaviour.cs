@@ -22,6 +22,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
+        public void CancelInvoke() => Engine.CancelInvokes(this);
         public static void print(object message) => Debug.Log(message);
     }
 
