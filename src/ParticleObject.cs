@@ -39,7 +39,7 @@ public class ParticleObject : MonoBehaviour
     {
         if ((isParticlePlaying) && (myParticle.isPlaying == false))
         {
-            DisableObject();
+            DisableObject(1);
         }
     }
 

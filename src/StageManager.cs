@@ -18,6 +18,10 @@ public class StageManager : MonoBehaviour
 
     void Start()
     {
+        if (GameManager.GetInstance == null)
+        {
+            return;
+        }
         DoAddNexus();
         GameManager.GetInstance.SetInGameInfos();
         HpBarPostionOn();

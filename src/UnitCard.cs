@@ -294,6 +294,7 @@ public class UnitCard : MonoBehaviour
         }else
         if (onFields) {
             MakeUnit(eventData,unitAmount);
+            GameObject.Destroy(m_DraggingIcon);
         }
         else
         {
@@ -303,6 +304,7 @@ public class UnitCard : MonoBehaviour
         }
         if(myCardCategory!=CardCategory.Skill)
             Singleton<FiledObjectManager>.GetInstance.myGenArea.OffArea();
+        onFields = false;
         this.myCardSlot.CardMixCheck(0);
     }
 
