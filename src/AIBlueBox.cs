@@ -85,20 +85,20 @@ public class AIBlueBox : AIObject
     /// </summary>
     private IEnumerator DoBlank()
     {
-        DestroyableUnit tmp = null;
+        DestroyableUnit nearestUnit = null;
         originRenOn();
         while (true)
         {
             if (isPlayerUnit)
             {
-                tmp = Singleton<FiledObjectManager>.GetInstance.EnemyDestroyableUnitsInfo.GetNearestUnit(myTrf.position, blueBoxDamageInfo.Area);
+                nearestUnit = Singleton<FiledObjectManager>.GetInstance.EnemyDestroyableUnitsInfo.GetNearestUnit(myTrf.position, blueBoxDamageInfo.Area);
             }
             else
             {
-                tmp = Singleton<FiledObjectManager>.GetInstance.PlayerDestroyableUnitsInfo.GetNearestUnit(myTrf.position, blueBoxDamageInfo.Area);
+                nearestUnit = Singleton<FiledObjectManager>.GetInstance.PlayerDestroyableUnitsInfo.GetNearestUnit(myTrf.position, blueBoxDamageInfo.Area);
             }
 
-            if (tmp != null)
+            if (nearestUnit != null)
             {
                 break;
             }

@@ -230,11 +230,11 @@ public class AICannon : AIObject
 
     private void AttackUpdate()
     {
-        Vector3 targetTrf = target.myTrf.position - transform.position;
-        targetTrf.y = 0;
+        Vector3 targetDirection = target.myTrf.position - transform.position;
+        targetDirection.y = 0;
 
-        Quaternion toTr = Quaternion.FromToRotation(transform.forward, targetTrf);
-        rotateTrf.rotation = Quaternion.Lerp(rotateTrf.rotation, toTr, 10f * Time.deltaTime);
+        Quaternion targetRotation = Quaternion.FromToRotation(transform.forward, targetDirection);
+        rotateTrf.rotation = Quaternion.Lerp(rotateTrf.rotation, targetRotation, 10f * Time.deltaTime);
     }
 
     private bool CalDistanceWithDestroyableUnit()

@@ -19,10 +19,10 @@ public class AIMaker : MonoBehaviour
             Level = Singleton<GameManager>.GetInstance.loopEndStage;
         }
 
-        UnitInfo newUn =
+        UnitInfo newUnit =
             Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[1].DB_DropCardDatas.GetCardByIndexNumber((int)GenColor, (int)GenSize).TargetPoolManager.PopObject();
-        newUn.ActiveObject(transform.position, false, null);
-        newUn.myAIUnit.SetLevel(Level);
+        newUnit.ActiveObject(transform.position, false, null);
+        newUnit.myAIUnit.SetLevel(Level);
         gameObject.SetActive(false);
     }
 }

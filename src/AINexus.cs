@@ -21,7 +21,7 @@ public class AINexus : AIObject
     public NavMeshObstacle myNavObstacle;
 
     private HPBar myHpBar;
-    private ParticleObject tmp;
+    private ParticleObject boomParticle;
 
     public bool isLoop = true;
     public bool isRandomGen = true;
@@ -58,9 +58,9 @@ public class AINexus : AIObject
     /// </summary>
     public void SettLevelInformation()
     {
-        int lastLevelIndex = Singleton<FiledObjectManager>.GetInstance.levelNexuses.Length;
+        int levelCount = Singleton<FiledObjectManager>.GetInstance.levelNexuses.Length;
         myLevel = Singleton<GameManager>.GetInstance.PlusLevelValue;
-        if(myLevel< Singleton<FiledObjectManager>.GetInstance.levelNexuses.Length)
+        if(myLevel< levelCount)
         {
             myMesh.mesh = Singleton<FiledObjectManager>.GetInstance.levelNexuses[myLevel].enemyMesh;
             myNavObstacle.size = Singleton<FiledObjectManager>.GetInstance.levelNexuses[myLevel].myNavObstacle.size;
@@ -69,11 +69,11 @@ public class AINexus : AIObject
         }
         else
         {
-            myMesh.mesh = Singleton<FiledObjectManager>.GetInstance.levelNexuses[lastLevelIndex-1].enemyMesh;
-            myNavObstacle.size = Singleton<FiledObjectManager>.GetInstance.levelNexuses[lastLevelIndex - 1].myNavObstacle.size;
-            myDestoryableUnit.attackedableRadius = Singleton<FiledObjectManager>.GetInstance.levelNexuses[lastLevelIndex - 1].myDestoryableUnit.attackedableRadius;
-            myDestoryableUnit.attackedableRadius = Singleton<FiledObjectManager>.GetInstance.levelNexuses[lastLevelIndex - 1].myDestoryableUnit.attackedableRadius;
-            myDestoryableUnit.GetMagicDamageRate = Singleton<FiledObjectManager>.GetInstance.levelNexuses[lastLevelIndex - 1].myDestoryableUnit.GetMagicDamageRate;
+            myMesh.mesh = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount-1].enemyMesh;
+            myNavObstacle.size = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myNavObstacle.size;
+            myDestoryableUnit.attackedableRadius = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myDestoryableUnit.attackedableRadius;
+            myDestoryableUnit.attackedableRadius = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myDestoryableUnit.attackedableRadius;
+            myDestoryableUnit.GetMagicDamageRate = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myDestoryableUnit.GetMagicDamageRate;
         }
     }
 
@@ -181,14 +181,14 @@ public class AINexus : AIObject
 
     /// <summary>
     /// Called through GameManager.callDelegates, where DestoryParticleOn registers it. It returns
-    /// the explosion particle and clears tmp, so a later call does nothing.
+    /// the explosion particle and clears boomParticle, so a later call does nothing.
     /// </summary>
     private void DisableParticle()
     {
-        if (tmp != null)
+        if (boomParticle != null)
         {
-            tmp.DisableObject();
-            tmp = null;
+            boomParticle.DisableObject();
+            boomParticle = null;
         }
     }
 
@@ -219,8 +219,8 @@ public class AINexus : AIObject
     /// </summary>
     private void DestoryParticleOn()
     {
-        tmp = Singleton<CommonParticleManager>.GetInstance.NexusBoomEffect.PopObject();
-        tmp.ActiveObject(transform.position, null, false);
+        boomParticle = Singleton<CommonParticleManager>.GetInstance.NexusBoomEffect.PopObject();
+        boomParticle.ActiveObject(transform.position, null, false);
         Singleton<GameManager>.GetInstance.callDelegates += DisableParticle;
         myDestoryableUnit.RemoveUnitInfo();
         myDestoryableUnit.AfterDestroy();

@@ -254,9 +254,9 @@ public class AIUnit : AIObject
                 {
                     if (target == Singleton<FiledObjectManager>.GetInstance.EnemyDestroyableUnitsInfo.Nexus)
                     {
-                        if (4 < ++ukgee)
+                        if (4 < ++nexusWalkCount)
                         {
-                            ukgee = 0;
+                            nexusWalkCount = 0;
                             SetUnitStateMove();
                         }
                     }
@@ -265,9 +265,9 @@ public class AIUnit : AIObject
                 {
                     if (target == Singleton<FiledObjectManager>.GetInstance.PlayerDestroyableUnitsInfo.Nexus)
                     {
-                        if (4 < ++ukgee)
+                        if (4 < ++nexusWalkCount)
                         {
-                            ukgee = 0;
+                            nexusWalkCount = 0;
                             SetUnitStateMove();
                         }
                     }
@@ -323,7 +323,7 @@ public class AIUnit : AIObject
     }
 
     bool isStun;
-    ParticleObject TmpParticle;
+    ParticleObject stunParticle;
     Coroutine offTimer;
     public override void DoStun(float stunTime)
     {
@@ -342,10 +342,10 @@ public class AIUnit : AIObject
     }
     public void OnStun()
     {
-        if (TmpParticle == null)
+        if (stunParticle == null)
         {
-            TmpParticle = Singleton<CommonParticleManager>.GetInstance.BlueStunEffect.PopObject();
-            TmpParticle.ActiveObject(myHeadTrf.position + new Vector3(0, 1f, 0));
+            stunParticle = Singleton<CommonParticleManager>.GetInstance.BlueStunEffect.PopObject();
+            stunParticle.ActiveObject(myHeadTrf.position + new Vector3(0, 1f, 0));
         }
         myAnimator.speed = 0;
         NavStop();
@@ -363,8 +363,8 @@ public class AIUnit : AIObject
                     NavPlay();
                 }
             }
-            TmpParticle.DisableObject();
-            TmpParticle = null;
+            stunParticle.DisableObject();
+            stunParticle = null;
         }
     }
     IEnumerator OffStunAfterTime(float waitTime)
@@ -399,7 +399,7 @@ public class AIUnit : AIObject
     }
 
     Vector3 LastCorner;
-    int ukgee;
+    int nexusWalkCount;
 
     #region BuffSection
     ParticleObject buffParticle;
@@ -456,8 +456,8 @@ public class AIUnit : AIObject
     }
     private void RemoveAllBuff()
     {
-        int my = myBuffs.Count;
-        for (int i = 0; i < my; ++i)
+        int buffCount = myBuffs.Count;
+        for (int i = 0; i < buffCount; ++i)
         {
             RemoveBuff(0);
         }

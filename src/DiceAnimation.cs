@@ -10,11 +10,11 @@ public class DiceAnimation : MonoBehaviour
         myAnim = GetComponent<Animator>();
 
     }
-    int tmpI;
+    int animationIndex;
     public void DiceRot(int index)
     {
         this.gameObject.SetActive(false);
-        tmpI = index;
+        animationIndex = index;
         Invoke("SetTriggers", Random.Range(0.0f, 0.2f));
     }
     void SetTriggers()
@@ -22,6 +22,6 @@ public class DiceAnimation : MonoBehaviour
         this.gameObject.SetActive(true);
 
         myAnim.Play("Idle");
-        myAnim.SetTrigger(AnimationNames[tmpI]);
+        myAnim.SetTrigger(AnimationNames[animationIndex]);
     }
 }

@@ -1,8 +1,8 @@
 /*
  * Controls a pooled particle effect. ActiveObject places it, shows it and plays it. Update watches
  * the particle, and once it stops, DisableObject moves the object under the pool manager, hides it
- * and returns it through PushObject. Passing tmpBool as false turns off that automatic return, and
- * the object then stays active until DisableObject is called directly.
+ * and returns it through PushObject. Passing returnWhenStopped as false turns off that automatic
+ * return, and the object then stays active until DisableObject is called directly.
  */
 using UnityEngine;
 
@@ -17,7 +17,7 @@ public class ParticleObject : MonoBehaviour
     /// <summary>
     /// When true, Update sends the object back to the pool as soon as the particle stops playing.
     /// </summary>
-    private bool isParticlePlaying;
+    private bool isReturnWhenStopped;
     public float PlayingTime = 1;
     bool isPlay;
 
@@ -37,15 +37,15 @@ public class ParticleObject : MonoBehaviour
 
     void Update()
     {
-        if ((isParticlePlaying) && (myParticle.isPlaying == false))
+        if ((isReturnWhenStopped) && (myParticle.isPlaying == false))
         {
             DisableObject(1);
         }
     }
 
-    public void ActiveObject(Vector3 Position, Transform parent = null, bool tmpBool = true)
+    public void ActiveObject(Vector3 Position, Transform parent = null, bool returnWhenStopped = true)
     {
-        isParticlePlaying = tmpBool;
+        isReturnWhenStopped = returnWhenStopped;
         // With no parent given, the object keeps its current parent, which is the pool manager
         // after a return.
         if (parent != null)
@@ -66,7 +66,7 @@ public class ParticleObject : MonoBehaviour
     /// </summary>
     public void ActiveObject(Vector3 Position, float size)
     {
-        isParticlePlaying = true;
+        isReturnWhenStopped = true;
 
         myTrf.position = Position;
 
@@ -79,7 +79,7 @@ public class ParticleObject : MonoBehaviour
     public void DisableObject()
     {
         myTrf.SetParent(myPoolManager.transform);
-        isParticlePlaying = false;
+        isReturnWhenStopped = false;
         myObj.SetActive(false);
         myPoolManager.PushObject(this);
     }
@@ -92,7 +92,7 @@ public class ParticleObject : MonoBehaviour
     {
         myTrf.SetParent(myPoolManager.transform);
         myTrf.localScale = Vector3.one;
-        isParticlePlaying = false;
+        isReturnWhenStopped = false;
         myObj.SetActive(false);
         myPoolManager.PushObject(this);
     }

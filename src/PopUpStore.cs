@@ -110,37 +110,37 @@ public class PopUpStore : MonoBehaviour
         JamUis[(int)ColorE].JamUiTexts.text = JamValue + "%▲";
     }
     
-    private void JamFly(ColorEnum ColorE, int index, RectTransform pivotTrf)
+    private void JamFly(ColorEnum ColorE, int jamCount, RectTransform pivotTrf)
     {
-        for (int i = 0; i < index; i++)
+        for (int i = 0; i < jamCount; i++)
         {
             GoJam(ColorE, JamUis[(int)ColorE].JamPools[i], pivotTrf);
         }
     }
 
     
-    public void GoJam(ColorEnum ColorE, RectTransform BoltTrf, RectTransform pivotTrf)
+    public void GoJam(ColorEnum ColorE, RectTransform JamTrf, RectTransform pivotTrf)
     {
         int colorN = (int)ColorE;
         // Reset Target Object
-         BoltTrf.gameObject.SetActive(true);
-        BoltTrf.eulerAngles = Vector3.forward * UnityEngine.Random.Range(0f, 360f);
+         JamTrf.gameObject.SetActive(true);
+        JamTrf.eulerAngles = Vector3.forward * UnityEngine.Random.Range(0f, 360f);
 
-        BoltTrf.gameObject.SetActive(true);
-        BoltTrf.transform.position = pivotTrf.transform.position;
+        JamTrf.gameObject.SetActive(true);
+        JamTrf.transform.position = pivotTrf.transform.position;
 
-        float flytime =  Vector2.Distance(JamUis[colorN].FramJamIconTrf.position, BoltTrf.position) / flySpeed;
+        float flytime =  Vector2.Distance(JamUis[colorN].FramJamIconTrf.position, JamTrf.position) / flySpeed;
         float delayTime = UnityEngine.Random.Range(0f, 0.5f);
 
-        BoltTrf.DOLocalRotate(Vector3.zero, flytime).SetDelay(0.3f + delayTime).SetEase(easeType);
-        BoltTrf.DOScale(Vector3.one, flytime).SetDelay(0.3f + delayTime).SetEase(easeType);
-        BoltTrf.
+        JamTrf.DOLocalRotate(Vector3.zero, flytime).SetDelay(0.3f + delayTime).SetEase(easeType);
+        JamTrf.DOScale(Vector3.one, flytime).SetDelay(0.3f + delayTime).SetEase(easeType);
+        JamTrf.
             DOMove(JamUis[colorN].FramJamIconTrf.position, flySpeed).
             SetSpeedBased(true).SetEase(easeType).
             SetDelay(0.3f + delayTime).
             OnComplete(() =>
             {
-                BoltTrf.gameObject.SetActive(false);
+                JamTrf.gameObject.SetActive(false);
                 JamIconBounce(ColorE);
                 SetJamText(ColorE, ++JamUis[colorN].tmpCount);
             });

@@ -27,7 +27,7 @@ public class RandomGenerator : MonoBehaviour
     {
         // The integer form of Range excludes its maximum, so every pool index is equally likely.
         int aiRand = UnityEngine.Random.Range(0, enemyCardInfos.Length);
-        UnitInfo t = enemyCardInfos[aiRand].PopObject();
-        t.ActiveObject(GenPosition, false, null);
+        UnitInfo unit = enemyCardInfos[aiRand].PopObject();
+        unit.ActiveObject(GenPosition, false, null);
     }
 }

@@ -353,69 +353,69 @@ public class StageEndPanel : MonoBehaviour
         M_ThirdPartyManager.Instance.ShowRewardAd();
     }
 
-    private void ActiveADButton(EndBoxPanelInfos hi)
+    private void ActiveADButton(EndBoxPanelInfos boxInfos)
     {
-        Color _ADButtonColor = hi.ADButtonImage.color;
+        Color _ADButtonColor = boxInfos.ADButtonImage.color;
         _ADButtonColor.a = 1;
-        hi.ADButtonImage.color = _ADButtonColor;
-        hi.ADButtonImage.raycastTarget = true;
+        boxInfos.ADButtonImage.color = _ADButtonColor;
+        boxInfos.ADButtonImage.raycastTarget = true;
 
         Color X5Color = Color.white;
         X5Color.a = 1;
-        hi.BonusGoldText.color = X5Color;
-        hi.ADIconImage.color = X5Color;
+        boxInfos.BonusGoldText.color = X5Color;
+        boxInfos.ADIconImage.color = X5Color;
 
-        hi.PlusText.color = X5Color;
-        hi.CoinIconImage.color = X5Color;
+        boxInfos.PlusText.color = X5Color;
+        boxInfos.CoinIconImage.color = X5Color;
 
-        if (hi.x5Tween != null)
+        if (boxInfos.x5Tween != null)
         {
-            hi.x5Tween.DOPlay();
+            boxInfos.x5Tween.DOPlay();
         }
 
-        if (hi.X5Text != null)
+        if (boxInfos.X5Text != null)
         {
-            Color _x5TextColor = hi.X5Text.color;
+            Color _x5TextColor = boxInfos.X5Text.color;
             _x5TextColor.a = 1;
-            hi.X5Text.color = _x5TextColor;
+            boxInfos.X5Text.color = _x5TextColor;
         }
 
-        if (hi.X5Image != null)
+        if (boxInfos.X5Image != null)
         {
-            hi.X5Image.color = X5Color;
+            boxInfos.X5Image.color = X5Color;
         }
     }
 
-    private void DisableADButton(EndBoxPanelInfos hi)
+    private void DisableADButton(EndBoxPanelInfos boxInfos)
     {
-        Color _ADButtonColor = hi.ADButtonImage.color;
+        Color _ADButtonColor = boxInfos.ADButtonImage.color;
         _ADButtonColor.a = .5f;
-        hi.ADButtonImage.color = _ADButtonColor;
-        hi.ADButtonImage.raycastTarget = false;
+        boxInfos.ADButtonImage.color = _ADButtonColor;
+        boxInfos.ADButtonImage.raycastTarget = false;
 
         Color X5Color = Color.white;
         X5Color.a = .5f;
-        hi.BonusGoldText.color = X5Color;
-        hi.ADIconImage.color = X5Color;
+        boxInfos.BonusGoldText.color = X5Color;
+        boxInfos.ADIconImage.color = X5Color;
 
-        hi.PlusText.color = X5Color;
-        hi.CoinIconImage.color = X5Color;
+        boxInfos.PlusText.color = X5Color;
+        boxInfos.CoinIconImage.color = X5Color;
 
-        if (hi.x5Tween != null)
+        if (boxInfos.x5Tween != null)
         {
-            hi.x5Tween.DOKill();
+            boxInfos.x5Tween.DOKill();
         }
 
-        if (hi.X5Text != null)
+        if (boxInfos.X5Text != null)
         {
-            Color _x5TextColor = hi.X5Text.color;
+            Color _x5TextColor = boxInfos.X5Text.color;
             _x5TextColor.a = .5f;
-            hi.X5Text.color = _x5TextColor;
+            boxInfos.X5Text.color = _x5TextColor;
         }
 
-        if (hi.X5Image != null)
+        if (boxInfos.X5Image != null)
         {
-            hi.X5Image.color = X5Color;
+            boxInfos.X5Image.color = X5Color;
         }
     }
 
@@ -470,35 +470,35 @@ public class StageEndPanel : MonoBehaviour
     public float flySpeed = 2048f;
     public Ease easeType;
 
-    private void JamFly(ColorEnum ColorE, int index, RectTransform pivotTrf)
+    private void JamFly(ColorEnum ColorE, int jamCount, RectTransform pivotTrf)
     {
-        for (int i = 0; i < index; i++)
+        for (int i = 0; i < jamCount; i++)
         {
             GoJam(ColorE, JamUis[(int)ColorE].JamPools[i],pivotTrf);
         }
     }
     
     
-    public void GoJam(ColorEnum ColorE, RectTransform BoltTrf, RectTransform pivotTrf)
+    public void GoJam(ColorEnum ColorE, RectTransform JamTrf, RectTransform pivotTrf)
     {
         int colorN = (int)ColorE;
 
-        BoltTrf.gameObject.SetActive(true);
-        BoltTrf.eulerAngles = Vector3.forward * Random.Range(0f, 360f);
+        JamTrf.gameObject.SetActive(true);
+        JamTrf.eulerAngles = Vector3.forward * Random.Range(0f, 360f);
 
-        BoltTrf.gameObject.SetActive(true);
-        BoltTrf.transform.position = pivotTrf.transform.position;
+        JamTrf.gameObject.SetActive(true);
+        JamTrf.transform.position = pivotTrf.transform.position;
 
-        float distance = Vector2.Distance(JamUis[colorN].FramJamIconTrf.position, BoltTrf.position);
+        float distance = Vector2.Distance(JamUis[colorN].FramJamIconTrf.position, JamTrf.position);
         float durationTime = distance / flySpeed;
         float waitTime = Random.Range(0f, 0.5f);
 
-        BoltTrf.DOLocalRotate(Vector3.zero, durationTime).SetDelay(0.3f + waitTime).SetEase(easeType);
-        BoltTrf.DOScale(Vector2.one, durationTime).SetDelay(0.3f + waitTime).SetEase(easeType);
+        JamTrf.DOLocalRotate(Vector3.zero, durationTime).SetDelay(0.3f + waitTime).SetEase(easeType);
+        JamTrf.DOScale(Vector2.one, durationTime).SetDelay(0.3f + waitTime).SetEase(easeType);
 
-        BoltTrf.DOMove(JamUis[colorN].FramJamIconTrf.position,flySpeed).SetSpeedBased().SetDelay(0.3f + waitTime).SetEase(easeType).OnComplete(() =>
+        JamTrf.DOMove(JamUis[colorN].FramJamIconTrf.position,flySpeed).SetSpeedBased().SetDelay(0.3f + waitTime).SetEase(easeType).OnComplete(() =>
         {
-            BoltTrf.gameObject.SetActive(false);
+            JamTrf.gameObject.SetActive(false);
             JamIconBounce(ColorE);
             SetJamText(ColorE,++JamUis[colorN].tmpCount);
         });

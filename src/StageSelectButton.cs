@@ -36,15 +36,15 @@ public class StageSelectButton : MonoBehaviour {
 
 		if(isTutorialStage == true)
 		{
-			int testFlag = 0;
+			int starCount = 0;
 
 			for(int i = 0; i < Singleton<ValueManager>.GetInstance.TutorialRRateStarLoad(myStageValue); i++)
 			{
 				RateStarObject[i].SetActive(true);
-				testFlag = i + 1;
+				starCount = i + 1;
 			}
 
-			if(testFlag > 0) 
+			if(starCount > 0) 
 			{
 				jam.SetActive (false);
 			}

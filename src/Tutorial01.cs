@@ -7,7 +7,7 @@ public class Tutorial01 : MonoBehaviour
     public AINexus enemyNexus;
 
 
-    Coroutine tC;
+    Coroutine tutorialCoroutine;
     bool TutorialModeOn;
     void Start() { OnTutorial(); }
 
@@ -195,7 +195,7 @@ public class Tutorial01 : MonoBehaviour
     void OnTutorial()
     {
         TutorialModeOn = true;
-        tC = StartCoroutine(Tuto01());
+        tutorialCoroutine = StartCoroutine(Tuto01());
     }
 
     void OffTutorial()
@@ -203,7 +203,7 @@ public class Tutorial01 : MonoBehaviour
         if (TutorialModeOn)
         {
             TutorialModeOn = false;
-            StopCoroutine(tC);
+            StopCoroutine(tutorialCoroutine);
 
             GameControllUIPanel.GetInstance.GenCardUnlock();
 

@@ -6,7 +6,7 @@ public class Tutorial02 : MonoBehaviour
 {
     public AINexus enemyNexus;
 
-    Coroutine tC;
+    Coroutine tutorialCoroutine;
     bool TutorialModeOn;
     void Start() { OnTutorial(); }
     void Update()
@@ -115,7 +115,7 @@ public class Tutorial02 : MonoBehaviour
     void OnTutorial()
     {
         TutorialModeOn = true;
-        tC = StartCoroutine(Tuto02());
+        tutorialCoroutine = StartCoroutine(Tuto02());
     }
 
     void OffTutorial()
@@ -123,7 +123,7 @@ public class Tutorial02 : MonoBehaviour
         if (TutorialModeOn)
         {
             TutorialModeOn = false;
-            StopCoroutine(tC);
+            StopCoroutine(tutorialCoroutine);
 
             GameControllUIPanel.GetInstance.GenCardUnlock();
 

@@ -8,7 +8,7 @@ public class Tutorial03 : MonoBehaviour
     public AINexus enemyNexus;
     public AIGeneratorBuild enemyGenerLeft;
     public AIGeneratorBuild enemyGenerRight;
-    Coroutine tC;
+    Coroutine tutorialCoroutine;
     bool TutorialModeOn;
 
 
@@ -106,14 +106,14 @@ public class Tutorial03 : MonoBehaviour
     void OnTutorial()
     {
         TutorialModeOn = true;
-        tC = StartCoroutine(Tuto03());
+        tutorialCoroutine = StartCoroutine(Tuto03());
     }
 
     void OffTutorial()
     {if (TutorialModeOn)
         {
             TutorialModeOn = false;
-            StopCoroutine(tC);
+            StopCoroutine(tutorialCoroutine);
             Singleton<GameControllUIPanel>.GetInstance.GenCardUnlock();
             Singleton<FiledObjectManager>.GetInstance.EnemyDestroyableUnitsInfo.Nexus.gameObject.GetComponent<AINexus>().GenStart();
             Singleton<GameManager>.GetInstance.isTutorialScene = false;

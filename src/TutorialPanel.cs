@@ -12,7 +12,7 @@ public class TutorialPanel : MonoBehaviour
     Vector2 targetPosition;
     bool isDragModeOn=false;
 
-    Tween hello;
+    Tween dragIconTween;
     public Image ExplainPanel;
     public Image ExplainFrame;
     public Image ExplainPanelCloseButton;
@@ -24,22 +24,22 @@ public class TutorialPanel : MonoBehaviour
 
     public void OffTween()
     {
-        if (hello != null && hello.IsPlaying())
+        if (dragIconTween != null && dragIconTween.IsPlaying())
         {
-            hello.Kill();
+            dragIconTween.Kill();
         }
         this.DragIconImg.gameObject.SetActive(false);
     }
 
 
-    public void SetTargetPosition(Sprite TargteSprite,RectTransform StartTrf,Vector3 tp) {
+    public void SetTargetPosition(Sprite TargteSprite,RectTransform StartTrf,Vector3 targetWorldPosition) {
         DragIconImg.sprite = TargteSprite;
         this.DragIconImg.gameObject.SetActive(true);
         isDragModeOn = true;
-        Vector2 viewportPosition = Camera.main.WorldToViewportPoint(tp);
+        Vector2 viewportPosition = Camera.main.WorldToViewportPoint(targetWorldPosition);
         this.targetPosition = new Vector2(viewportPosition.x*myCanvas.sizeDelta.x, viewportPosition.y*myCanvas.sizeDelta.y);
         this.DragIconTrf.position = StartTrf.position;
-        hello =DragIconTrf.DOAnchorPos(this.targetPosition, 1f,false).SetLoops(-1);
+        dragIconTween =DragIconTrf.DOAnchorPos(this.targetPosition, 1f,false).SetLoops(-1);
 
     }
 

@@ -160,8 +160,8 @@ public class UnitCard : MonoBehaviour
         else
         {
             RaycastHit hitInfo;
-            Vector3 newTest = Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).origin;
-            if (Physics.Raycast(newTest, Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).direction, out hitInfo))
+            Vector3 rayOrigin = Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).origin;
+            if (Physics.Raycast(rayOrigin, Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).direction, out hitInfo))
             {
 
                 
@@ -311,8 +311,8 @@ public class UnitCard : MonoBehaviour
     void MakeUnit(PointerEventData data,int n)
     {
         RaycastHit hitInfo;
-        Vector3 newTest = Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).origin;
-        if (Physics.Raycast(newTest, Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).direction, out hitInfo))
+        Vector3 rayOrigin = Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).origin;
+        if (Physics.Raycast(rayOrigin, Camera.main.ScreenPointToRay(data.position + Singleton<GameManager>.GetInstance.dragUpPosition).direction, out hitInfo))
         {
             Vector3 targetPoistion = hitInfo.point;
             if (!myCardSlot.isSkillSlot) {
@@ -334,11 +334,11 @@ public class UnitCard : MonoBehaviour
                 for (int i = 0; i < n ; i++)
                 {
                     Singleton<SoundManager>.GetInstance.setCardSound.Play();
-                    UnitInfo dr = TargetPoolManager.PopObject();
-                    dr.ActiveObject(targetPoistion
+                    UnitInfo unitInfo = TargetPoolManager.PopObject();
+                    unitInfo.ActiveObject(targetPoistion
                         + genPositions[i],true);
 
-                    dr.myAIUnit.SetLevel(cardLevelValue);
+                    unitInfo.myAIUnit.SetLevel(cardLevelValue);
                 }
                 
             }
@@ -369,12 +369,12 @@ public class UnitCard : MonoBehaviour
                 for (int i = 0; i < n; i++)
                 {
                     Singleton<SoundManager>.GetInstance.setCardSound.Play();
-                    UnitInfo dr = TargetPoolManager.PopObject();
+                    UnitInfo unitInfo = TargetPoolManager.PopObject();
 
 
-                    dr.ActiveObject(targetPoistion
+                    unitInfo.ActiveObject(targetPoistion
                         + genPositions[i], true);
-                    dr.myAIUnit.SetLevel(cardLevelValue);
+                    unitInfo.myAIUnit.SetLevel(cardLevelValue);
                 }
 
             }
@@ -392,11 +392,11 @@ public class UnitCard : MonoBehaviour
     public void MakeEnemyUnit(Vector3 targetPosition,int targetLevel) {
         for (int i = 0; i < unitAmount; i++)
         {
-            UnitInfo uf = TargetPoolManager.PopObject();
+            UnitInfo unitInfo = TargetPoolManager.PopObject();
 
-            uf.ActiveObject(targetPosition+ genPositions[i], false);
+            unitInfo.ActiveObject(targetPosition+ genPositions[i], false);
 
-            uf.myAIUnit.SetLevel(targetLevel);
+            unitInfo.myAIUnit.SetLevel(targetLevel);
         }
     }
 
