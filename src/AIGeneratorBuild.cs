@@ -75,13 +75,13 @@ public class AIGeneratorBuild : AIObject
     
     private void RandomEnemyGen(Vector3 GenPosition, int index)
     {
-        Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[0].DB_DropCardDatas.GetCardByIndexNumber(
+        Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)CardCategory.Unit].DB_DropCardDatas.GetCardByIndexNumber(
             (int)myGenInfos[index].GenColor, (int)myGenInfos[index].GenSize).MakeEnemyUnit(GenPosition, Level);
     }
 
     public void EnemyGen(Vector3 GenPosition, ColorEnum Color, int sizeLevel)
     {
-        Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[0].DB_DropCardDatas.GetCardByIndexNumber(
+        Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)CardCategory.Unit].DB_DropCardDatas.GetCardByIndexNumber(
             (int)Color, sizeLevel).MakeEnemyUnit(transform.position + GenPosition, Level);
     }
 		
@@ -116,7 +116,7 @@ public class AIGeneratorBuild : AIObject
     public override void SetLevel(int targetLevel)
     {
         var myAiUnitStatus = Singleton<GameControllUIPanel>.GetInstance.GetBuildStatus(ColorEnum.Yellow);
-        myDestroyableUnit.level1HP = myAiUnitStatus.Level1Hp * Singleton<GameControllUIPanel>.GetInstance.myPowerInformations.SizeMultiplePowers[1].multiplePower;
+        myDestroyableUnit.level1HP = myAiUnitStatus.Level1Hp * Singleton<GameControllUIPanel>.GetInstance.myPowerInformations.SizeMultiplePowers[(int)SizeEnum.medium].multiplePower;
         hpGrowthRate = myAiUnitStatus.HpGrowthRate;
         myDestroyableUnit.FullHP = myDestroyableUnit.level1HP * (1 + (targetLevel) * hpGrowthRate);
     }

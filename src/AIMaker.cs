@@ -20,7 +20,7 @@ public class AIMaker : MonoBehaviour
         }
 
         UnitInfo newUnit =
-            Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[1].DB_DropCardDatas.GetCardByIndexNumber((int)GenColor, (int)GenSize).TargetPoolManager.PopObject();
+            Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)CardCategory.Build].DB_DropCardDatas.GetCardByIndexNumber((int)GenColor, (int)GenSize).TargetPoolManager.PopObject();
         newUnit.ActiveObject(transform.position, false, null);
         newUnit.myAIUnit.SetLevel(Level);
         gameObject.SetActive(false);

@@ -365,7 +365,7 @@ public class AINexus : AIObject
     /// </summary>
     public void EnemyGen(Vector3 GenPosition, ColorEnum Color, int sizeLevel)
     {
-        Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[0].DB_DropCardDatas.GetCardByIndexNumber((int)Color, sizeLevel).MakeEnemyUnit(GenPosition, myLevel);
+        Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)CardCategory.Unit].DB_DropCardDatas.GetCardByIndexNumber((int)Color, sizeLevel).MakeEnemyUnit(GenPosition, myLevel);
     }
 
     public override void StopOn()

@@ -180,7 +180,7 @@ public class GameControllUIPanel : Singleton<GameControllUIPanel>
             RateStars[i].fillAmount = 1;
         }
 
-        if (FloorValue <3)
+        if (FloorValue < RateStars.Length)
         {
             RateStars[FloorValue].fillAmount = FloatValue;
             for (int i = FloorValue + 1; i < RateStars.Length; i++)

@@ -51,7 +51,7 @@ public class GameManager : Singleton<GameManager>
 		}
 		else
 		{
-			return (buttonStageNumber - 6) % 41 + 6;
+			return (buttonStageNumber - loopStartStage) % 41 + loopStartStage;
 		}
 	}
 
@@ -63,7 +63,7 @@ public class GameManager : Singleton<GameManager>
 		}
 		else
 		{
-			PlusLevelValue = loopStageLevels[(buttonStageNumber - 6) / 41];
+			PlusLevelValue = loopStageLevels[(buttonStageNumber - loopStartStage) / 41];
 		}
 	}
 

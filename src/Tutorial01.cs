@@ -38,7 +38,7 @@ public class Tutorial01 : MonoBehaviour
         yield return new WaitForSeconds(2);
 
         // 유년을 카드를 준다 (0)
-        GameControllUIPanel.GetInstance.unitCardSlots[(int)CardCategory.Unit].AddUnitCard(0, 0);
+        GameControllUIPanel.GetInstance.unitCardSlots[(int)CardCategory.Unit].AddUnitCard(ColorEnum.Red, SizeEnum.small);
 
         // 전체 멈춘다
         FiledObjectManager

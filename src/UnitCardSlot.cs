@@ -176,7 +176,7 @@ public class UnitCardSlot : MonoBehaviour
         {
             if (i + 1 < targetCount)
             {
-                if (haveCardStack[i].unitSizeLevel != 2)
+                if (haveCardStack[i].unitSizeLevel != (int)SizeEnum.large)
                 {
                     if (haveCardStack[i].isSameCard(haveCardStack[i + 1]))
                     {

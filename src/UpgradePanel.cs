@@ -57,17 +57,17 @@ public class UpgradePanel : MonoBehaviour
             upgradeCardButtonPanels[i].coolTimeOriginNeedPrice = myPriceBalanceInfo.CoolTimeUpgradePriceBalance.Level1Price;
             upgradeCardButtonPanels[i].coolTimeUpgradeRate = myPriceBalanceInfo.CoolTimeUpgradePriceBalance.PriceGrowthRate;
 
-            if (i == 0)
+            if (i == (int)CardCategory.Unit)
             {
                 upgradeCardButtonPanels[i].cardOriginNeedPirce = myPriceBalanceInfo.UnitUpgradePriceBalance.Level1Price;
                 upgradeCardButtonPanels[i].cardUpgradeRate = myPriceBalanceInfo.UnitUpgradePriceBalance.PriceGrowthRate;
             }
-            else if (i == 1)
+            else if (i == (int)CardCategory.Build)
             {
                 upgradeCardButtonPanels[i].cardOriginNeedPirce = myPriceBalanceInfo.BuildUpgradePriceBalacance.Level1Price;
                 upgradeCardButtonPanels[i].cardUpgradeRate = myPriceBalanceInfo.BuildUpgradePriceBalacance.PriceGrowthRate;
             }
-            else if (i == 2)
+            else if (i == (int)CardCategory.Skill)
             {
                 upgradeCardButtonPanels[i].cardOriginNeedPirce = myPriceBalanceInfo.MagicUpgradePriceBalance.Level1Price;
                 upgradeCardButtonPanels[i].cardUpgradeRate = myPriceBalanceInfo.MagicUpgradePriceBalance.PriceGrowthRate;
