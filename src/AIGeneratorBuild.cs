@@ -88,7 +88,7 @@ public class AIGeneratorBuild : AIObject
     public void StopCor()
     {
         ParticleObject particle = Singleton<CommonParticleManager>.GetInstance.YellowBoomEffect.PopObject();
-        particle.ActiveObject(base.transform.position, 5f);
+        particle.ActiveObject(transform.position, 5f);
         if (GenCor != null)
         {
             StopCoroutine(GenCor);
@@ -118,7 +118,7 @@ public class AIGeneratorBuild : AIObject
         var myAiUnitStatus = Singleton<GameControllUIPanel>.GetInstance.GetBuildStatus(ColorEnum.Yellow);
         myDestroyableUnit.level1HP = myAiUnitStatus.Level1Hp * Singleton<GameControllUIPanel>.GetInstance.myPowerInformations.SizeMultiplePowers[(int)SizeEnum.medium].multiplePower;
         hpGrowthRate = myAiUnitStatus.HpGrowthRate;
-        myDestroyableUnit.FullHP = myDestroyableUnit.level1HP * (1 + (targetLevel) * hpGrowthRate);
+        myDestroyableUnit.FullHP = myDestroyableUnit.level1HP * (1 + targetLevel * hpGrowthRate);
     }
 
     public override void StopOn()

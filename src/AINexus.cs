@@ -72,7 +72,6 @@ public class AINexus : AIObject
             myMesh.mesh = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount-1].enemyMesh;
             myNavObstacle.size = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myNavObstacle.size;
             myDestoryableUnit.attackedableRadius = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myDestoryableUnit.attackedableRadius;
-            myDestoryableUnit.attackedableRadius = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myDestoryableUnit.attackedableRadius;
             myDestoryableUnit.GetMagicDamageRate = Singleton<FiledObjectManager>.GetInstance.levelNexuses[levelCount - 1].myDestoryableUnit.GetMagicDamageRate;
         }
     }

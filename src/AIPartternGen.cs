@@ -90,7 +90,7 @@ public class AIPartternGen : AIObject
     public void StopCor()
     {
         ParticleObject particle = Singleton<CommonParticleManager>.GetInstance.YellowBoomEffect.PopObject();
-        particle.ActiveObject(base.transform.position, 5f);
+        particle.ActiveObject(transform.position, 5f);
         if (GenCor != null)
         {
             StopCoroutine(GenCor);

@@ -7,7 +7,7 @@ public class CanvasScalerResolver : MonoBehaviour
 
     void Awake()
     {
-        float aspectRatio = ((float)Camera.main.pixelHeight / (float)Camera.main.pixelWidth);
+        float aspectRatio = (float)Camera.main.pixelHeight / Camera.main.pixelWidth;
 
         if (aspectRatio >= 1.85f)
         {

@@ -289,7 +289,7 @@ public class GameControllUIPanel : Singleton<GameControllUIPanel>
     {
         CoinTrf.anchoredPosition =  Vector2.right * 2048 + Vector2.down * 78;
 
-        yield return (null);
+        yield return null;
         
         SettingTrf.anchoredPosition = Vector2.left * 128 + Vector2.down * 78;
         CoinTrf.anchoredPosition = Vector2.right * (128 + CoinTrf.sizeDelta.x)+ Vector2.down * 78;

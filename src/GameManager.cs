@@ -269,7 +269,7 @@ public class GameManager : Singleton<GameManager>
 		float nowTimeValue = inGameInfos.nowTimeValue;
 		float totalTime = inGameInfos.TotalTimeValue;
 		float leftValue = nowTimeValue / totalTime;
-		int returnValue = Mathf.FloorToInt((RateStars * leftValue));
+		int returnValue = Mathf.FloorToInt(RateStars * leftValue);
 		if (returnValue < RateStars)
 		{
 			return returnValue + 1;

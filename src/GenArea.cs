@@ -112,6 +112,6 @@ public class GenArea : MonoBehaviour
         myCollider.center = newColliderCenter;
     }
  
-    private DG.Tweening.Tween SizeChangeTween;
+    private Tween SizeChangeTween;
     public int sizeUpStack;
 }

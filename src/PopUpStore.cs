@@ -126,7 +126,6 @@ public class PopUpStore : MonoBehaviour
          JamTrf.gameObject.SetActive(true);
         JamTrf.eulerAngles = Vector3.forward * UnityEngine.Random.Range(0f, 360f);
 
-        JamTrf.gameObject.SetActive(true);
         JamTrf.transform.position = pivotTrf.transform.position;
 
         float flytime =  Vector2.Distance(JamUis[colorN].FramJamIconTrf.position, JamTrf.position) / flySpeed;

@@ -128,7 +128,7 @@ public class RedMagicCircle : AIObject
         }
         else
         {
-            FireBallDamageInfos.Power = (FireBallDamageInfos.level1Power) * (1 + targetLevel * this.powerGrowthRate) * ValueManager.GetInstance.GetGemPercantage(ColorEnum.Red);
+            FireBallDamageInfos.Power = FireBallDamageInfos.level1Power * (1 + targetLevel * this.powerGrowthRate) * ValueManager.GetInstance.GetGemPercantage(ColorEnum.Red);
         }
     }
 

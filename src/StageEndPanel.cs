@@ -461,7 +461,7 @@ public class StageEndPanel : MonoBehaviour
     private void SetJamText(ColorEnum ColorE, int JamValue)
     {
         JamUis[(int) ColorE].tmpCount = JamValue;
-        JamUis[(int) ColorE].JamUiTexts.text = (JamValue).ToString() + "%▲";
+        JamUis[(int) ColorE].JamUiTexts.text = JamValue.ToString() + "%▲";
     }
 
     public Vector2 minXY = new Vector2(-621, -1104);
@@ -486,7 +486,6 @@ public class StageEndPanel : MonoBehaviour
         JamTrf.gameObject.SetActive(true);
         JamTrf.eulerAngles = Vector3.forward * Random.Range(0f, 360f);
 
-        JamTrf.gameObject.SetActive(true);
         JamTrf.transform.position = pivotTrf.transform.position;
 
         float distance = Vector2.Distance(JamUis[colorN].FramJamIconTrf.position, JamTrf.position);

@@ -30,8 +30,8 @@ public class StageSelectButton : MonoBehaviour {
 
 	public void ActiveButtonWithClearInfomation()
 	{
-		myImage.color = (Color.white);
-		StageText.color = (Color.white);
+		myImage.color = Color.white;
+		StageText.color = Color.white;
 		myImage.raycastTarget = true;
 
 		if(isTutorialStage == true)
@@ -59,8 +59,8 @@ public class StageSelectButton : MonoBehaviour {
 	}
 	public void ActiveButtonLastStage()
 	{
-		myImage.color = (Color.white);
-		StageText.color = (Color.white);
+		myImage.color = Color.white;
+		StageText.color = Color.white;
 		myImage.raycastTarget = true;
 		gameObject.SetActive (true);
 	}
@@ -71,8 +71,8 @@ public class StageSelectButton : MonoBehaviour {
 
 		tempColor = Color.white;
 		tempColor.a = 0.25f;
-		myImage.color = (tempColor);
-		StageText.color = (tempColor);
+		myImage.color = tempColor;
+		StageText.color = tempColor;
 		myImage.raycastTarget = false;
 	}
 

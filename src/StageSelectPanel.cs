@@ -103,7 +103,7 @@ public class StageSelectPanel : MonoBehaviour {
 		Singleton<GameManager>.GetInstance.BonusValue = bonusTarget;
 		BounsPanel.parent = myStageSelectButtons[targetStage].GetComponent<RectTransform>();
 		BounsPanel.anchoredPosition = Vector2.zero;
-		BounsPanelText.text = "X" + bonusTarget; ;
+		BounsPanelText.text = "X" + bonusTarget;
 	}
 
     [FoldoutGroup("BonusStage")]
@@ -200,9 +200,7 @@ public class StageSelectPanel : MonoBehaviour {
 
 	public void SetButtonsPosition()
 	{
-		int allStage = myStageSelectButtons.Length;
 		int now = Singleton<ValueManager>.GetInstance.lastClearStageNumberSaver.GetValue ();
-		int line = allStage / horizonCount;
 		int lastLine = now / horizonCount;
 		if (lastLine > 2) {
 			myViewPortTrf.anchoredPosition = Vector2.up * AddFloorValue * (lastLine - 2);

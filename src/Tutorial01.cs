@@ -24,7 +24,6 @@ public class Tutorial01 : MonoBehaviour
         yield return null;
 
         TutorialPanel _tutorialPanel = GameControllUIPanel.GetInstance.tutorialPanel;
-        Vector3 targetPos = FiledObjectManager.GetInstance.PlayerDestroyableUnitsInfo.Nexus.myTrf.position + Vector3.left * 8;
 
         // 타겟을 왼쪽 넥서스로 두고
         // 넥서스의 체력을 늘리고

@@ -136,36 +136,36 @@ public class UnitCardSlot : MonoBehaviour
         }
 
         targetCard.cardSlotIndex = EndIndex;
-        targetCard.myTrf.anchoredPosition = Vector3.right * (Gap * (StartIndex));
+        targetCard.myTrf.anchoredPosition = Vector3.right * (Gap * StartIndex);
         if (checkMix)
         {
 
-            targetCard.MoveTweenStart(Gap * (EndIndex), Tween_Speed, delegate ()
+            targetCard.MoveTweenStart(Gap * EndIndex, Tween_Speed, delegate ()
             {
                 CardMixCheck(0);
             });
         }
         else
         {
-            targetCard.MoveTweenStart(Gap * (EndIndex), Tween_Speed);
+            targetCard.MoveTweenStart(Gap * EndIndex, Tween_Speed);
         }
     }
 
     void SetCardPosition(UnitCard targetCard, int EndIndex, bool checkMix = false)
     {
         targetCard.cardSlotIndex = EndIndex;
-        targetCard.myTrf.anchoredPosition = Vector3.right * (Gap * (MaxCardCount));
+        targetCard.myTrf.anchoredPosition = Vector3.right * (Gap * MaxCardCount);
         if (checkMix)
         {
 
-            targetCard.MoveTweenStart(Gap * (EndIndex), Tween_Speed,delegate ()
+            targetCard.MoveTweenStart(Gap * EndIndex, Tween_Speed,delegate ()
             {
                 CardMixCheck(0);
-            }); ;
+            });
         }
         else
         {
-            targetCard.MoveTweenStart(Gap * (EndIndex), Tween_Speed);
+            targetCard.MoveTweenStart(Gap * EndIndex, Tween_Speed);
         }
     }
 
@@ -269,7 +269,7 @@ public class UnitCardSlot : MonoBehaviour
         float finalTime = level0CoolTime - CoolTimeLevelValueSaver.GetValue() * coolTimeReduceRate;
         if (finalTime>=1)
         {
-            nowCoolTimeValue = level0CoolTime - CoolTimeLevelValueSaver.GetValue() * coolTimeReduceRate;
+            nowCoolTimeValue = finalTime;
         }
         else
         {

@@ -90,7 +90,7 @@ public class UpgradePanel : MonoBehaviour
     {
         myUpgradePanelState = UpgradePanelState.Changing;
         //바꾸려고 하는 색상의 인덱스가 몇 번인지 받아옴.
-        changingCardColorIndex = ((int)cardColor);
+        changingCardColorIndex = (int)cardColor;
 
         //체인지 될 수 있는 후보군(on된 카드들)이 뭐뭐하는것들인지 확인. (하이라이트)
         int[] EquipCards = Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers;
@@ -115,7 +115,7 @@ public class UpgradePanel : MonoBehaviour
     {//방금 누른 카드 장착한 상태인지 아닌지 판단해줌.
         for (int i = 0; i < Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers.Length; i++)
         {
-            if (Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers[i] == ((int)cardColor))
+            if (Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers[i] == (int)cardColor)
             {
                 return false;
             }
@@ -127,7 +127,7 @@ public class UpgradePanel : MonoBehaviour
     {
         for (int i = 0; i < Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers.Length; i++)
         {
-            if (Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers[i] == ((int)cardColor))
+            if (Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers[i] == (int)cardColor)
             {
                 Singleton<GameControllUIPanel>.GetInstance.unitCardSlots[(int)cardCategory].DB_DropCardDatas.equipCardNumbers[i] = changingCardColorIndex;
             }
@@ -157,9 +157,9 @@ public class UpgradePanel : MonoBehaviour
     {
         float a;
         float b;
-        a = upgradeCardButtonPanels[((int)category)].cardOriginNeedPirce;
+        a = upgradeCardButtonPanels[(int)category].cardOriginNeedPirce;
 
-        b = upgradeCardButtonPanels[((int)category)].cardUpgradeRate;
+        b = upgradeCardButtonPanels[(int)category].cardUpgradeRate;
         return (int)(a + ((LevelValue * b) * a));
     }
     public int CalculateCoolTimeUpgradePrice(CardCategory category, int LevelValue)
@@ -173,12 +173,11 @@ public class UpgradePanel : MonoBehaviour
     #region 성 업그레이드 비즈니스			
 
     void SetBtnState() { 
-        Singleton<FiledObjectManager>.GetInstance.NexusLevel.GetValue();
         if (Singleton<FiledObjectManager>.GetInstance.GetNextNexus()==null) {
             spriteRen.sprite = Singleton<FiledObjectManager>.GetInstance.levelNexuses[Singleton<FiledObjectManager>.GetInstance.levelNexuses.Length -1].NexusSprite;
             levelText.text = levelString + (Singleton<FiledObjectManager>.GetInstance.NexusLevel.GetValue() + 1);
             hpText.text = hpString + Singleton<FiledObjectManager>.GetInstance.levelToHP(Singleton<FiledObjectManager>.GetInstance.NexusLevel.GetValue());
-            priceText.text = Singleton<FiledObjectManager>.GetInstance.levelToPrice((Singleton<FiledObjectManager>.GetInstance.NexusLevel.GetValue() + 1)).ToString();
+            priceText.text = Singleton<FiledObjectManager>.GetInstance.levelToPrice(Singleton<FiledObjectManager>.GetInstance.NexusLevel.GetValue() + 1).ToString();
         }
         else
         {

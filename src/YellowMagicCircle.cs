@@ -72,7 +72,7 @@ public class YellowMagicCircle : AIObject
         {
             myBuffInfo.Power = myBuffInfo.level1Power;
         } else {
-            myBuffInfo.Power = (myBuffInfo.level1Power) * (1 + targetLevel * this.powerGrowthRate);
+            myBuffInfo.Power = myBuffInfo.level1Power * (1 + targetLevel * this.powerGrowthRate);
 
         }
     }
