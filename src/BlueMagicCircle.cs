@@ -56,21 +56,21 @@ public class BlueMagicCircle : AIObject
         {
             getDestroyableUnits = Singleton<FiledObjectManager>.GetInstance.PlayerDestroyableUnitsInfo.getSplashDamageUnits(transform.position, BlueSkillInfo.Area);
         }
-        float tmpTime;
+        float stunGap;
 
         if (AttackGap * getDestroyableUnits.Count > FullTime)
         {
-            tmpTime = FullTime / getDestroyableUnits.Count;
+            stunGap = FullTime / getDestroyableUnits.Count;
         }
         else
         {
-            tmpTime = AttackGap;
+            stunGap = AttackGap;
         }
 
         for (int i = 0; i < getDestroyableUnits.Count; i++)
         {
             StunToDestroyableUnit(getDestroyableUnits[i]);
-            yield return new WaitForSeconds(tmpTime);
+            yield return new WaitForSeconds(stunGap);
         }
         
         yield return new WaitForSeconds(DelayTime / 2f);

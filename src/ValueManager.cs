@@ -458,10 +458,10 @@ public class ValueManager : Singleton<ValueManager>
         }
         // The travel time is distance over speed, so the timed rotation and scale end when the
         // speed-based move does; for example 1024 units at 2048 takes 0.5 s.
-        float dista = Vector2.Distance(BoltIconTrf.position, BoltTrf.position) / flySpeed;
+        float flyTime = Vector2.Distance(BoltIconTrf.position, BoltTrf.position) / flySpeed;
         float randDelay = UnityEngine.Random.Range(0, 0.3f);
-        BoltTrf.DOLocalRotate(Vector3.zero, dista).SetDelay(0.3f).SetEase(easeType);
-        BoltTrf.DOScale(Vector3.one, dista).SetDelay(0.3f).SetEase(easeType);
+        BoltTrf.DOLocalRotate(Vector3.zero, flyTime).SetDelay(0.3f).SetEase(easeType);
+        BoltTrf.DOScale(Vector3.one, flyTime).SetDelay(0.3f).SetEase(easeType);
         BoltTrf.DOMove(BoltIconTrf.position, flySpeed, false).SetSpeedBased(true).SetEase(easeType).SetDelay(0.3f).OnComplete(() =>
         {
             BoltTrf.gameObject.SetActive(false);
